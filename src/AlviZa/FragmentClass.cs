@@ -1,0 +1,9 @@
+namespace AlviZa
+{
+    /// <summary>
+    /// Declared internal to this assembly and has no members.
+    /// </summary>
+    class FragmentClass
+    {
+    }
+}

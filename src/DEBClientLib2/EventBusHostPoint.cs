@@ -1,0 +1,40 @@
+namespace DEBClientLib2
+{
+    public class EventBusHostPoint
+    {
+        public string Scheme
+        {
+            get;
+            set;
+        }
+
+        public string Machine
+        {
+            get;
+            set;
+        }
+
+        public string Port
+        {
+            get;
+            set;
+        }
+
+        public string Path
+        {
+            get;
+            set;
+        }
+
+        public string Address
+        {
+            get
+            {
+                if(Scheme != string.Empty && Machine != string.Empty && Port != string.Empty && Path != string.Empty)
+                    return "" + this.Scheme + "://" + this.Machine + ":" + this.Port + "/" + this.Path;
+                
+                return null;
+            }
+        }
+    }
+}

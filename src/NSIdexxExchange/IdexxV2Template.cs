@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace NSIdexxExchange
+{
+    /// <summary>
+    /// Reads templates and DTDs embedded in this assembly under the NSIdexxExchange resource
+    /// prefix.
+    /// </summary>
+    public class IdexxV2Template
+    {
+        public string TGensusNotice()
+        {
+            // A missing resource gives a null stream, and the StreamReader constructor then
+            // throws.
+            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.census_notice.xml"));
+            string x = tmp.ReadToEnd();
+            return x;
+        }
+
+        public string TCreateWorkRequest()
+        {
+            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.create_work_request.xml"));
+            string x = tmp.ReadToEnd();
+            return x;
+        }
+
+        public string TDeleteWorkRequest()
+        {
+            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.delete_work_request.xml"));
+            string x = tmp.ReadToEnd();
+            return x;
+        }
+
+        /// <summary>
+        /// Writes each DTD into path only if that file is absent; existing files are left
+        /// untouched.
+        /// </summary>
+        public static void Create(string path)
+        {
+            string[] files = { "acknowledgement_20.dtd", "census_20.dtd", "work_request_20.dtd", "result_20.dtd" };
+            foreach (string s in files)
+            {
+                StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(String.Format("NSIdexxExchange.{0}", s)));
+                string x = tmp.ReadToEnd();
+                if (!File.Exists(path + "\\" + s))
+                {
+                    using (StreamWriter sw = new StreamWriter(path + "\\" + s))
+                    {
+                        sw.Write(x);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Timers;
+
+namespace NordeTra
+{
+    public class EBJob
+    {
+        public event EventHandler doCommand;
+        public EBJob()
+        {
+        }
+        /// <summary>
+        /// The created domain is never used or unloaded; each call leaves another domain loaded.
+        /// </summary>
+        public void Show()
+        {
+            AppDomain domain = AppDomain.CreateDomain("monitor");
+        }
+        /// <summary>
+        /// Has the signature of a TimerCallback. The handler gets a null EventArgs.
+        /// </summary>
+        public void DoSomething(object stateInfo)
+        {
+            Console.Write("Alive {0}.job,", this.GetType());
+            if (doCommand != null)
+                doCommand(this, null);
+        }
+    }
+}

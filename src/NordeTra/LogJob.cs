@@ -1,0 +1,28 @@
+using System;
+
+namespace NordeTra
+{
+    public class LogJob
+    {
+        public event EventHandler doCommand;
+        public LogJob()
+        {
+        }
+        /// <summary>
+        /// Each call leaves another unused domain loaded.
+        /// </summary>
+        public void Show()
+        {
+            AppDomain domain = AppDomain.CreateDomain("monitor");
+        }
+        /// <summary>
+        /// Suits a timer callback; handlers receive null EventArgs.
+        /// </summary>
+        public void DoSomething(object stateInfo)
+        {
+            Console.Write("Alive {0}.job,", this.GetType());
+            if (doCommand != null)
+                doCommand(this, null);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.IO.Ports;
+
+namespace SerialPortTester
+{
+    class TesterProgram
+    {
+        static void Main(string[] args)
+        {
+            string portName = "COM1";
+            // Resets COM1 before a new port object uses it.
+            PortResetter.Execute(portName);
+            using (SerialPort port = new SerialPort(portName))
+            {
+                port.Write("test");
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.IO.Ports;
+
+namespace SerialPortTester
+{
+    /// <summary>
+    /// Console entry point that targets COM1 with the fixed string "test".
+    /// </summary>
+    class SerialPortWriter
+    {
+        static void Main(string[] args)
+        {
+            PortCommandRunner.Execute("COM1");
+            using (SerialPort port = new SerialPort("COM1"))
+            {
+                port.Write("test");
+            }
+        }
+    }
+}

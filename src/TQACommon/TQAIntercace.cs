@@ -1,0 +1,12 @@
+namespace TQACommon
+{
+    /// <summary>
+    /// Internal placeholder type with no members beyond a constructor.
+    /// </summary>
+    internal class TQAIntercace
+    {
+        public TQAIntercace()
+        {
+        }
+    }
+}
