@@ -11,6 +11,7 @@ namespace DEBClient2
 		static void Main(string[] args)
 		{
 			bool exitJop = false;
+			Log.Instance.OnEntryAdded += new LogEntryEventHandler(Instance_OnEntryAdded);
 			ClientLogic CL = new ClientLogic();
 			CL.ReconnectScenario = false;
 			CL.ConnectionConfig();
