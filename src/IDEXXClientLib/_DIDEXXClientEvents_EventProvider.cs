@@ -207,7 +207,6 @@ namespace IDEXXClientLib
 		}
 
 		public void Dispose() {
-			Finalize();
 			GC.SuppressFinalize(this);
 		}
 	}
