@@ -83,7 +83,7 @@ namespace HL7ECSLib
 		{
 			// The config file is named after the runtime type name, so subclasses read and write
 			// their own file.
-			BaseRIS s = TQABase.Xml.Serializer.DeSerializeObjectXml<BaseRIS>(this.GetType().ToString() + ".xml");
+			BaseRIS s = RALNOVOBase.Xml.Serializer.DeSerializeObjectXml<BaseRIS>(this.GetType().ToString() + ".xml");
 			if (s != null)
 			{
 				// Mappings are added again without Clear, so loading twice tries to re-add each
@@ -100,7 +100,7 @@ namespace HL7ECSLib
 			try
 			{
 				// Errors from serialization are reported only through a false return.
-				TQABase.Xml.Serializer.SerializeObjectXml<BaseRIS>(this.GetType().ToString() + ".xml", this);
+				RALNOVOBase.Xml.Serializer.SerializeObjectXml<BaseRIS>(this.GetType().ToString() + ".xml", this);
 
 			}
 			catch (System.Exception)

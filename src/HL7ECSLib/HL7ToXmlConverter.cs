@@ -78,9 +78,8 @@ namespace HL7ECSLib
 										for (int subComponentIndex = 0; subComponentIndex < subComponents.Length; ++subComponentIndex)
 										{
 											string[] rep = GetRepetitions(subComponents[subComponentIndex]);
-											// Repetition elements always carry "~" and do not
-											// advance subDelimiter, so a following plain
-											// sub-component may still get an empty delimiter.
+											// The first repetition carries the sub-component
+											// delimiter and the later ones "~".
 											if (rep.Length > 1)
 											{
 												// Create a child for each repetition 
@@ -88,9 +87,10 @@ namespace HL7ECSLib
 												{
 													XmlElement repitition = _xmlDoc.CreateElement(messageFields[0] + "." + j + "." + componentIndex + "." + subComponentIndex + "." + r);
 													repitition.InnerText = rep[r];
-													repitition.SetAttribute("cDel", "~");
+													repitition.SetAttribute("cDel", r == 0 ? subDelimiter : "~");
 													component.AppendChild(repitition);
 												}
+												subDelimiter = "&";
 											}
 											else
 											{
@@ -116,12 +116,9 @@ namespace HL7ECSLib
 											{
                                                 component2 = _xmlDoc.CreateElement(messageFields[0] + "." + j + "." + componentIndex + "." + r);
 												component2.InnerText = reps[r];
-												component2.SetAttribute("cDel", "~");
+												component2.SetAttribute("cDel", r == 0 ? "" : "~");
 												component.AppendChild(component2);
 											}
-											// A repeated component is marked "~" instead of "^",
-											// so the rebuilt string places a tilde before it.
-											component.SetAttribute("cDel", "~");
 											field.AppendChild(component);
 											messageField.AppendChild(field);
 										}
