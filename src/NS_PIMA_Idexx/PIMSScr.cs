@@ -15,6 +15,7 @@ using AxIDEXXClientLib;
 using ZenmeZa;
 using System.Linq;
 using System.Timers;
+using Logger = NSIdexxInterLink.Logger;
 
 namespace NS_PIMA_Idexx
 {
