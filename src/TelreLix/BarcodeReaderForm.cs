@@ -29,6 +29,9 @@ namespace TelreLix
 
         public BarcodeReaderForm()
         {
+            txtBarcode.Dock = label1.Dock = DockStyle.Top;
+            Controls.AddRange(new Control[] { txtBarcode, label1 });
+            serialPort1.DataReceived += serialPort1_DataReceived;
             // Registration needs the window handle, and reading Handle here creates it if it does
             // not exist yet.
             RegisterHidNotification();
@@ -130,7 +133,7 @@ namespace TelreLix
 
         private void RegisterHidNotification()
         {
-            var dbi = new DeviceNotificationNative.DEV_BROADCAST_DEVICEINTERFACE();
+            var dbi = new Win32.DEV_BROADCAST_DEVICEINTERFACE();
 
             // dbcc_size must hold the marshalled size so the system can tell which structure it
             // receives.
@@ -138,7 +141,7 @@ namespace TelreLix
             dbi.dbcc_size = size;
             dbi.dbcc_devicetype = DBT_DEVTYP_DEVICEINTERFACE;
             dbi.dbcc_reserved = 0;
-            dbi.dbcc_classguid = DeviceNotificationNative.GUID_DEVINTERFACE_HID;
+            dbi.dbcc_classguid = Win32.GUID_DEVINTERFACE_HID;
             dbi.dbcc_name = 0;
 
             // The call takes a pointer, so the structure is copied into unmanaged memory first.
@@ -146,11 +149,11 @@ namespace TelreLix
             Marshal.StructureToPtr(dbi, buffer, true);
 
             // Notifications then arrive as WM_DEVICECHANGE in this window's WndProc.
-            IntPtr deviceNotificationHandle = DeviceNotificationNative.RegisterDeviceNotification(this.Handle, buffer, DEVICE_NOTIFY_WINDOW_HANDLE);
+            IntPtr deviceNotificationHandle = Win32.RegisterDeviceNotification(this.Handle, buffer, DEVICE_NOTIFY_WINDOW_HANDLE);
             if (deviceNotificationHandle == IntPtr.Zero)
             {
                 // On failure the error code is shown in label1.
-                label1.Text = DeviceNotificationNative.GetLastError().ToString();
+                label1.Text = Win32.GetLastError().ToString();
             }
         }
 

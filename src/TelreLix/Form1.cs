@@ -25,6 +25,9 @@ namespace TelreLix
 
         public Form1()
         {
+            txtBarcode.Dock = label1.Dock = DockStyle.Top;
+            Controls.AddRange(new Control[] { txtBarcode, label1 });
+            serialPort1.DataReceived += serialPort1_DataReceived;
             // Uses Handle, so the window handle exists before registration.
             RegisterHidNotification();
 
