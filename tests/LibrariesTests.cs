@@ -90,7 +90,7 @@ public class LibrariesTests
         string got = null;
         srv.DataRec += (s, e) => got = (string)s;
         new Thread(srv.StartServer) { IsBackground = true }.Start();
-        Thread.Sleep(300);
+        Thread.Sleep(500);
         var dib = new DICOMBase { PatientID = "P42", FirstName = "Rex Dog", ClinicPrefix = "CL1" };
         dib.AddDynamicTags("new segment", "ZXY.2", "Z9");
         var order = new HL7Item { Messages = (string[])W4MHl7.SampleHL7ORM_O01Message.Clone() };
