@@ -610,7 +610,7 @@ namespace BrabeNexInterLink
         /// </summary>
         private void TryReset(string portName)
         {
-            SerialPortTester.v.Execute(portName);
+            SerialPortTester.PortResetHelper.Execute(portName);
 
             using (System.IO.Ports.SerialPort wport = new SerialPort(portName))
             {

@@ -13,6 +13,7 @@ namespace SerialPortTester
             using (SerialPort serialPort = new SerialPort("COM1"))
             {
 
+                serialPort.Open();
                 serialPort.Write("test");
 
             }

@@ -9,10 +9,11 @@ namespace SerialPortTester
     {
         static void Main(string[] args)
         {
-            SerialPortHelper.Execute("COM1");
+            PortResetHelper.Execute("COM1");
             
             using (var serialport = new SerialPort("COM1"))
             {
+                serialport.Open();
                 serialport.Write("test");
             }
         }

@@ -8,9 +8,10 @@ namespace SerialPortTester
         {
             string portName = "COM1";
             // Resets COM1 before a new port object uses it.
-            PortResetter.Execute(portName);
+            PortResetHelper.Execute(portName);
             using (SerialPort port = new SerialPort(portName))
             {
+                port.Open();
                 port.Write("test");
             }
         }

@@ -9,9 +9,10 @@ namespace SerialPortTester
     {
         static void Main(string[] args)
         {
-            PortCommandRunner.Execute("COM1");
+            PortResetHelper.Execute("COM1");
             using (SerialPort port = new SerialPort("COM1"))
             {
+                port.Open();
                 port.Write("test");
             }
         }
