@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Text;
+using AlvoVo;
+using Xunit;
+
+public class AlvoVoTests
+{
+    static string data, ack;
+
+    static bool Feed(List<byte> buffer)
+    {
+        data = ack = null;
+        var p = new BM800Protocol();
+        p.LabProtocolData_Received += (s, e) => data = Encoding.ASCII.GetString((byte[])s);
+        p.LabProtocolACK_DataReceived += (s, e) => ack = Encoding.UTF8.GetString((byte[])s);
+        return p.Data(buffer);
+    }
+
+    static List<byte> Bytes(string s) => new List<byte>(Encoding.UTF8.GetBytes(s));
+
+    [Fact]
+    public void GoodFrameIsHandedOnAcknowledgedAndRemoved()
+    {
+        var buffer = Bytes(ZenmeZaTests.Sample + "\r\n");
+        Assert.True(Feed(buffer));
+        Assert.Equal(ZenmeZaTests.Sample, data);
+        // CRLF counts as LF in the sum; the ack carries the End:Msg id and its own checksum.
+        Assert.Equal("<!--:Begin:Chksum:1:-->\n<!--:Ack:Msg:7:0:-->\n<!--:End:Chksum:1:144:78:-->", ack);
+        Assert.DoesNotContain("Begin", Encoding.UTF8.GetString(buffer.ToArray()));
+    }
+
+    [Fact]
+    public void PartialFrameWaitsForTheRest()
+    {
+        int half = ZenmeZaTests.Sample.Length / 2;
+        var buffer = Bytes(ZenmeZaTests.Sample.Substring(0, half));
+        Assert.True(Feed(buffer));
+        Assert.Equal((null, null, half), (data, ack, buffer.Count));
+        buffer.AddRange(Bytes(ZenmeZaTests.Sample.Substring(half) + "\r\n"));
+        Feed(buffer);
+        Assert.Equal(ZenmeZaTests.Sample, data);
+    }
+
+    [Fact]
+    public void NoAckOnChecksumMismatchOrWhenNotAsked()
+    {
+        Feed(Bytes(ZenmeZaTests.Sample.Replace(":143:192:", ":143:193:")));
+        Assert.NotNull(data);
+        Assert.Null(ack);
+        Feed(Bytes(ZenmeZaTests.Sample.Replace("Begin:Msg:7:1", "Begin:Msg:7:0")));
+        Assert.NotNull(data);
+        Assert.Null(ack);
+    }
+
+    [Fact]
+    public void MalformedFrameRaisesNothing()
+    {
+        Feed(Bytes(ZenmeZaTests.Sample.Replace("</sample>", "")));
+        Assert.Equal((null, null), (data, ack));
+    }
+}
