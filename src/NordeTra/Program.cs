@@ -13,7 +13,6 @@ using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using ZenmeZa;
 using RALNOVOBase.Xml;
-using NordeTra.dk.imaging.webservices;
 using RALNOVOBase;
 using System.ComponentModel;
 using Utilities;
@@ -74,7 +73,7 @@ namespace NordeTra
                                 sw.WriteLine("Path: {0}", Assembly.GetExecutingAssembly().Location);
                                 try
                                 {
-                                    s.InstallService(Assembly.GetExecutingAssembly().Location, RALNOVOTraceService.LocalServiceName, RALNOVOTraceService.LocalServiceName);
+                                    s.InstallService(Assembly.GetExecutingAssembly().Location, TQATraceService.LocalServiceName, TQATraceService.LocalServiceName);
                                 }
                                 catch (Exception e)
                                 {
@@ -93,7 +92,7 @@ namespace NordeTra
                                 ServiceController sc = null;
                                 try
                                 {
-                                    sc = new ServiceController(RALNOVOTraceService.LocalServiceName);
+                                    sc = new ServiceController(TQATraceService.LocalServiceName);
                                     if (sc.Status == ServiceControllerStatus.Running)
                                     {
                                         // Waits at most 13 seconds for the stop. A timeout throws
@@ -103,7 +102,7 @@ namespace NordeTra
                                         sc.Stop();
                                         sc.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
                                         sw.WriteLine("");
-                                        sw.WriteLine("Stop: {0} statue for {1}", sc.Status, RALNOVOTraceService.LocalServiceName);
+                                        sw.WriteLine("Stop: {0} statue for {1}", sc.Status, TQATraceService.LocalServiceName);
                                         sw.WriteLine("");
                                     }
                                 }
@@ -115,7 +114,7 @@ namespace NordeTra
                                 
                                 try
                                 {
-                                    u.UnInstallService(RALNOVOTraceService.LocalServiceName);
+                                    u.UnInstallService(TQATraceService.LocalServiceName);
                                 }
                                 catch (Exception e)
                                 {
@@ -178,7 +177,7 @@ namespace NordeTra
             {
                 
                 ServiceBase[] ServicesToRun = 
-					new ServiceBase[] { new RALNOVOTraceService() };
+					new ServiceBase[] { new TQATraceService() };
 
                 try
                 {
@@ -325,7 +324,7 @@ namespace NordeTra
                     ServiceController sc = null;
                     try
                     {
-                        sc = new ServiceController(RALNOVOTraceService.LocalServiceName);
+                        sc = new ServiceController(TQATraceService.LocalServiceName);
                         if (sc.Status == ServiceControllerStatus.Running)
                         {
                             sc.Stop();
@@ -333,7 +332,7 @@ namespace NordeTra
                             // to stop.
                             sc.WaitForStatus(ServiceControllerStatus.Stopped);
                             sw.WriteLine("");
-                            sw.WriteLine("OK Stop: {0}", RALNOVOTraceService.LocalServiceName);
+                            sw.WriteLine("OK Stop: {0}", TQATraceService.LocalServiceName);
                             sw.WriteLine("");
                         }
                     }
@@ -467,7 +466,7 @@ namespace NordeTra
                                 // No timeout, so this waits until the service reports Running.
                                 sc.WaitForStatus(ServiceControllerStatus.Running);
                                 sw.WriteLine("");
-                                sw.WriteLine("OK Start: {0}", RALNOVOTraceService.LocalServiceName);
+                                sw.WriteLine("OK Start: {0}", TQATraceService.LocalServiceName);
                                 sw.WriteLine("");
                             }
                         }

@@ -198,8 +198,6 @@ namespace NordeTra.dk.evretro.GarveRel {
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://GarveRel/")]
     public partial class Patientinfo : object, System.Runtime.Serialization.IExtensibleDataObject {
         
-        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
-        
         private string _CPRField;
         
         private string _FirstNameField;
@@ -208,16 +206,6 @@ namespace NordeTra.dk.evretro.GarveRel {
 
         private string _SexField;
 
-        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
-        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
-            get {
-                return this.extensionDataField;
-            }
-            set {
-                this.extensionDataField = value;
-            }
-        }
-        
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=1)]
         public string _CPR {
             get {
@@ -368,8 +356,6 @@ namespace NordeTra.dk.evretro.GarveRel {
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://GarveRel/")]
     public partial class Messages : object, System.Runtime.Serialization.IExtensibleDataObject {
         
-        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
-        
         private string _EquipmentLocationField;
         
         private string _requisition_idField;
@@ -379,16 +365,6 @@ namespace NordeTra.dk.evretro.GarveRel {
         private string _PriorityField;
         
         private string _PlacerNumberField;
-        
-        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
-        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
-            get {
-                return this.extensionDataField;
-            }
-            set {
-                this.extensionDataField = value;
-            }
-        }
         
         [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=1)]
         public string _EquipmentLocation {
