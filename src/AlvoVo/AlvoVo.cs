@@ -597,6 +597,7 @@ namespace AlvoVo
             using (SerialPort port = new SerialPort(portName))
             {
                 port.ReadTimeout = 100;
+                port.Open();
                 port.ReadExisting();
             }
         }
