@@ -311,7 +311,8 @@ namespace Protocol
                 return null;
             }
 
-            length = (Config.CRToString + Config.ETXToString).Length;
+            // An ETB frame ends in ETB alone, without the CR of an ETX frame.
+            length = (lastCharacterInData == this.Config.ETB[0] ? Config.ETBToString : Config.CRToString + Config.ETXToString).Length;
             if (dataFrameString.Length < length)
             {
                 return null;
@@ -320,7 +321,7 @@ namespace Protocol
 
             if (blockMode > 0)
             {
-                dataFrame.Data = string.Format("C|1|REM{0}|", blockMode, dataFrameString);
+                dataFrame.Data = string.Format("C|1|REM{0}|{1}", blockMode, dataFrameString);
             }
             else
             {
