@@ -127,8 +127,8 @@ public class PluginTests
         string data = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "data");
         Directory.CreateDirectory(data);
         string rec = Path.Combine(data, "rec_plugintest.xml"), pdf = Path.Combine(data, "plugintest.pdf");
-        File.WriteAllText(rec, "<message><result><requisition_number>DK9999</requisition_number>"
-            + "<assay><assay_name>WBC</assay_name><value>7.1</value><units>K/uL</units></assay></result></message>");
+        File.WriteAllText(rec, "<message message_id='7' message_type='Result'><header><from_application_id>IVLS</from_application_id>"
+            + "<to_application_id>PIMS</to_application_id></header><result requisition_number='DK9999'>WBC 7.1 K/uL</result></message>");
         File.WriteAllText(pdf, "%PDF-1.4");
         var got = Collect(p);
         string file = null;
@@ -141,9 +141,10 @@ public class PluginTests
         }
         finally { File.Delete(rec); File.Delete(pdf); }
         Assert.StartsWith("|Vetvision|", got[0]);
-        Assert.Contains("<assayname>WBC</assayname>", got[0]);
+        Assert.Contains("<requisitionid>DK9999</requisitionid>", got[0]);
+        Assert.Contains("<value>WBC 7.1 K/uL</value>", got[0]);
         Assert.Contains(@"{\rtf1", got[1]);
-        Assert.Contains(@"WBC\tab 7.1 K/uL\par", got[1]);
+        Assert.Contains(@"WBC 7.1 K/uL\par", got[1]);
         Assert.EndsWith("plugintest.pdf.PDF", file);
     }
 

@@ -605,8 +605,8 @@ namespace BrabeNexInterLink
         }
 
         /// <summary>
-        /// Opens nothing. The temporary SerialPort is only created and disposed after the tester
-        /// runs on the port.
+        /// After the tester runs on the port, a temporary SerialPort opens it, drains what is
+        /// pending and is disposed.
         /// </summary>
         private void TryReset(string portName)
         {
@@ -615,6 +615,7 @@ namespace BrabeNexInterLink
             using (System.IO.Ports.SerialPort wport = new SerialPort(portName))
             {
                 wport.ReadTimeout = 100;
+                wport.Open();
 
                 string data = wport.ReadExisting();
             }

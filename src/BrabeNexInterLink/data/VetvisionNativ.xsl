@@ -1,22 +1,21 @@
 <?xml version="1.0" encoding="utf-8"?>
-<!-- NSIdexx default translation: a result message from the lab station to the result layout.
-     requisitionid is its requisition_number; every element holding an assay_name is one Result. -->
+<!-- NSIdexx default translation: a result message from the lab station (result_20.dtd) to the result layout.
+     requisitionid is the results' requisition_number; every result element is one Result (the message names no assay). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="xml" indent="yes" encoding="utf-8"/>
   <xsl:template match="/">
     <labresult>
       <patientinfo>
-        <requisitionid><xsl:value-of select="//requisition_number"/></requisitionid>
-        <patientid><xsl:value-of select="//patient_id"/></patientid>
-        <patientname><xsl:value-of select="//patient_name"/></patientname>
+        <requisitionid><xsl:value-of select="//result/@requisition_number"/></requisitionid>
+        <station><xsl:value-of select="//header/from_application_id"/></station>
+        <messageid><xsl:value-of select="/message/@message_id"/></messageid>
       </patientinfo>
       <Results>
-        <xsl:for-each select="//*[assay_name]">
+        <xsl:for-each select="//result">
           <Result>
             <ResultType>Vetvision</ResultType>
-            <assayname><xsl:value-of select="assay_name"/></assayname>
-            <value><xsl:value-of select="value"/></value>
-            <units><xsl:value-of select="units"/></units>
+            <assayname/>
+            <value><xsl:value-of select="."/></value>
           </Result>
         </xsl:for-each>
       </Results>
