@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using System.Threading.Tasks;
 using AlvoVo;
 using Xunit;
 
@@ -30,12 +31,13 @@ public class AlvoVoTests
     }
 
     [Fact]
-    public void PartialFrameWaitsForTheRest()
+    public void FrameThenLoneLfThenPartialFrameWaitsForTheRest()
     {
         int half = ZenmeZaTests.Sample.Length / 2;
-        var buffer = Bytes(ZenmeZaTests.Sample.Substring(0, half));
-        Assert.True(Feed(buffer));
-        Assert.Equal((null, null, half), (data, ack, buffer.Count));
+        var buffer = Bytes(ZenmeZaTests.Sample + "\n" + ZenmeZaTests.Sample.Substring(0, half));
+        var run = Task.Run(() => Feed(buffer));
+        Assert.True(run.Wait(5000) && run.Result);
+        Assert.Equal(half, buffer.Count);
         buffer.AddRange(Bytes(ZenmeZaTests.Sample.Substring(half) + "\r\n"));
         Feed(buffer);
         Assert.Equal(ZenmeZaTests.Sample, data);

@@ -246,14 +246,15 @@ namespace AlvoVo {
                                     }
                                     Console.WriteLine("{0}.Remove:({1})", this.GetType(), Encoding.UTF8.GetString(reciveBuffer.ToArray(), start, last));
                                     reciveBuffer.RemoveRange(start, last);
-                                    // Drops CR/LF pairs left at the front after the frame is cut
-                                    // out, as long as more than two bytes remain.
+                                    // Drops CR/LF pairs (or a lone CR or LF) left at the front after
+                                    // the frame is cut out, as long as more than two bytes remain.
                                     while (checkRemove(reciveBuffer)) {
                                         if (reciveBuffer.ToArray().ElementAt(0) == Convert.ToByte('\r') || reciveBuffer.ToArray().ElementAt(0) == Convert.ToByte('\n')) {
                                             if (reciveBuffer.ToArray().ElementAt(1) == Convert.ToByte('\r') || reciveBuffer.ToArray().ElementAt(1) == Convert.ToByte('\n')) {
                                                 Console.WriteLine("remove newline");
                                                 reciveBuffer.RemoveRange(0, 2);
                                             }
+                                            else reciveBuffer.RemoveAt(0);
                                         }
                                     }
                                     int buffCountRemove = reciveBuffer.Count;
