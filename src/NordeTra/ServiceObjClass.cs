@@ -148,7 +148,8 @@ namespace NordeTra
             try
             {
                 Patientinfo pInfo = new Patientinfo { requisitionid = t.requisitionid, GuId = Guid.NewGuid() };
-                bool ok = Cloud().SendWRResultFiles(config.WebserviceClientId, config.WebserviceUploadUserId, config.WebserviceUploadPassword, p.Alias, t.FileExtension, pInfo, t.Bytes);
+                // A file result carries the file's path in FileName (Bytes is null).
+                bool ok = Cloud().SendWRResultFiles(config.WebserviceClientId, config.WebserviceUploadUserId, config.WebserviceUploadPassword, p.Alias, t.FileExtension, pInfo, File.ReadAllBytes(t.FileName));
                 Console.WriteLine("SendWRResultFiles {0}, {1}: {2}", p.Alias, t.FileName, ok);
             }
             catch (Exception ex)
