@@ -40,6 +40,8 @@ public class NordeTraTests : IDisposable
     public void Dispose()
     {
         if (standIn != null) { standIn.Kill(); standIn.WaitForExit(); }
+        foreach (string d in new[] { dir, cloud })
+            if (Directory.Exists(d)) Directory.Delete(d, true);
     }
 
     void StartStandIn()
