@@ -14,6 +14,7 @@ using Xunit;
 public class NordeTraTests : IDisposable
 {
     static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+    public string Dir => dir;
     readonly string dir = Path.Combine(Path.GetTempPath(), "nt" + Guid.NewGuid().ToString("N"));
     readonly string cloud;
     readonly int port;
@@ -50,7 +51,7 @@ public class NordeTraTests : IDisposable
         standIn.StandardOutput.ReadLine();
     }
 
-    Process Start(string file, string args)
+    public Process Start(string file, string args)
     {
         ProcessStartInfo psi = new ProcessStartInfo(file, args) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true };
         psi.EnvironmentVariables["MONO_IOMAP"] = "all";
