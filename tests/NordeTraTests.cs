@@ -31,9 +31,10 @@ public class NordeTraTests : IDisposable
         l.Start();
         port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        // The service's remoting port stays off here, the cloud is the stand-in.
+        // The service's remoting port stays off here, AlvoVo is its one plug-in, the cloud is the stand-in.
         Config c = Serializer.DeSerializeObjectXml<Config>(Path.Combine(dir, "config.xml"));
         c.InternIPCiPAddress = "-" + c.InternIPCiPAddress;
+        c.LABProviders.RemoveAll(p => p.Alias != "alvo");
         c.WebserviceURL = string.Format("http://127.0.0.1:{0}/lab/wsgarverel.asmx", port);
         Serializer.SerializeObjectXml(Path.Combine(dir, "config.xml"), c);
     }
