@@ -50,6 +50,7 @@ namespace NordeTra {
             // thread.
             foreach (ProcessThread pt in Process.GetCurrentProcess().Threads)
             {
+                if (pt == null) continue;
                 Console.WriteLine("P:{0}", pt.Id);
                 pt.Dispose();
             }
