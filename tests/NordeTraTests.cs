@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using NordeTra;
@@ -131,6 +132,7 @@ public class NordeTraTests : IDisposable
         AppDomain d = AppDomain.CreateDomain("window", null, new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = Path.Combine(dir, "NordeTra.exe.config") });
         d.DoCallBack(Window);
         Assert.Equal("8000 alvo: AlvoVo, COM9:9600,n,8,1", d.GetData("shown"));
+        Assert.Equal("EnabledLog: String was not recognized as a valid Boolean. 8000 open", d.GetData("typo"));
         AppDomain.Unload(d);
         Assert.Equal("9000", ReadConfig().CloseCode);
     }
@@ -145,6 +147,18 @@ public class NordeTraTests : IDisposable
         Control box = t.Controls[t.Controls.IndexOf(t.Controls.OfType<Label>().Single(l => l.Text == "CloseCode")) + 1];
         AppDomain.CurrentDomain.SetData("shown", box.Text + " " + f.Controls.OfType<ListBox>().Single().Items[0]);
         box.Text = "9000";
+        // A typo in a True/False setting: a message box names it (Mono keeps its text in msgbox_text), nothing is saved.
+        Control log = t.Controls[t.Controls.IndexOf(t.Controls.OfType<Label>().Single(l => l.Text == "EnabledLog")) + 1];
+        log.Text = "yes";
+        string said = null;
+        System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+        answer.Tick += (s, e) => { foreach (Form o in Application.OpenForms.Cast<Form>().Where(o => o.GetType().Name == "MessageBoxForm").ToList())
+            { said = (string)o.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); o.Close(); } };
+        f.Controls.OfType<Button>().Single().PerformClick();
+        answer.Stop();
+        string saved = Serializer.DeSerializeObjectXml<Config>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.xml")).CloseCode;
+        AppDomain.CurrentDomain.SetData("typo", said + " " + saved + (f.Visible ? " open" : " closed"));
+        log.Text = "True";
         f.Controls.OfType<Button>().Single().PerformClick();
         f.Close();
     }

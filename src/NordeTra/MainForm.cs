@@ -50,8 +50,21 @@ namespace NordeTra
 
         void btSave_Click(object sender, EventArgs e)
         {
+            Dictionary<FieldInfo, object> values = new Dictionary<FieldInfo, object>();
             foreach (KeyValuePair<FieldInfo, TextBox> b in boxes)
-                b.Key.SetValue(config, Convert.ChangeType(b.Value.Text, b.Key.FieldType));
+            {
+                try
+                {
+                    values[b.Key] = Convert.ChangeType(b.Value.Text, b.Key.FieldType);
+                }
+                catch (FormatException ex)
+                {
+                    MessageBox.Show(this, string.Format("{0}: {1}", b.Key.Name, ex.Message), Text);
+                    return;
+                }
+            }
+            foreach (KeyValuePair<FieldInfo, object> v in values)
+                v.Key.SetValue(config, v.Value);
             config.Save();
         }
 
