@@ -104,7 +104,8 @@ public class PluginTests
         string first = got.Single(r => r.StartsWith("REQ1001|PSILIS|")), second = got.Single(r => r.StartsWith("REQ1002|PSILIS|"));
         Assert.DoesNotContain("CREA", first);
         Assert.Contains("<assayname>ALT</assayname>", second);
-        Assert.Contains("<requisitionid>REQ9</requisitionid>", got.Single(r => r.Contains("|FILE|")));
+        // The replay follows the transmission and carries its own requisition id.
+        Assert.Contains("<requisitionid>REQ9</requisitionid>", got.Single(r => r.StartsWith("REQ9|FILE|")));
         Assert.True(File.Exists(b + "data/done_PSI_1.xml"));
     }
 
@@ -140,7 +141,7 @@ public class PluginTests
             for (int i = 0; i < 50 && file == null; i++) Thread.Sleep(100);
         }
         finally { File.Delete(rec); File.Delete(pdf); }
-        Assert.StartsWith("|Vetvision|", got[0]);
+        Assert.StartsWith("DK9999|Vetvision|", got[0]);
         Assert.Contains("<requisitionid>DK9999</requisitionid>", got[0]);
         Assert.Contains("<value>WBC 7.1 K/uL</value>", got[0]);
         Assert.Contains(@"{\rtf1", got[1]);
@@ -161,7 +162,7 @@ public class PluginTests
         // There is no serial port here: opening COM4 throws out of Start after the replay timer has started.
         Assert.Throws<Exception>(() => p.Start());
         Assert.True(Wait(got, 1));
-        Assert.StartsWith("|Serum|", got[0]);
+        Assert.StartsWith("S-42|Serum|", got[0]);
         Assert.Contains("<requisitionid>S-42</requisitionid>", got[0]);
         Assert.Contains("<assayname>UREA</assayname>", got[0]);
         Assert.Contains("<flags>H</flags>", got[0]);

@@ -414,6 +414,7 @@ namespace AlvoVo
                                 // single shared object, overwritten for each translate, so
                                 // EquipmentReceive handlers must use it before they return.
                                 _trans.Bytes = tr.Process(buffer);
+                                _trans.requisitionid = tr.requisitionid;
                                 _trans.FileExtension = tr.FileExtension;
                                 _trans.FileName = Guid.NewGuid().ToString();
                                 if (tr.SubPath.Length > 0)

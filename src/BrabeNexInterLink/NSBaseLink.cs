@@ -211,6 +211,7 @@ namespace BrabeNexInterLink
                             try
                             {
                                 _trans.Bytes = doc.Process(bt);
+                                _trans.requisitionid = doc.requisitionid;
                                 _trans.FileExtension = doc.FileExtension;
                                 _trans.FileName = "BaseLink_" + Guid.NewGuid().ToString();
                                 // An empty SubPath keeps the random letter set above.

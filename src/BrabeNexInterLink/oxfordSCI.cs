@@ -374,6 +374,7 @@ namespace BrabeNexInterLink
                             try
                             {
                                 _trans.Bytes = translate.Process(b_translate);
+                                _trans.requisitionid = translate.requisitionid;
                                 _trans.FileExtension = translate.FileExtension;
                                 _trans.FileName = Guid.NewGuid().ToString();
 

@@ -71,8 +71,8 @@ namespace ZenmeZa
                     {
                         try
                         {
-                            // Unlike TreadDataFromEq, this does not copy requisitionid into Trans.
                             provider.Trans.Bytes = t.Process(buffer);
+                            provider.Trans.requisitionid = t.requisitionid;
                             provider.Trans.FileExtension = t.FileExtension;
                             provider.Trans.FileName = Guid.NewGuid().ToString();
                             if (t.SubPath.Length > 0)
