@@ -144,11 +144,12 @@ public class NordeTraTests : IDisposable
         f.Show();
         Application.DoEvents();
         TableLayoutPanel t = f.Controls.OfType<TableLayoutPanel>().Single();
-        Control box = t.Controls[t.Controls.IndexOf(t.Controls.OfType<Label>().Single(l => l.Text == "CloseCode")) + 1];
+        Control Box(string name) => t.Controls[t.Controls.IndexOf(t.Controls.OfType<Label>().Single(l => l.Text == name)) + 1];
+        Control box = Box("CloseCode");
         AppDomain.CurrentDomain.SetData("shown", box.Text + " " + f.Controls.OfType<ListBox>().Single().Items[0]);
         box.Text = "9000";
         // A typo in a True/False setting: a message box names it (Mono keeps its text in msgbox_text), nothing is saved.
-        Control log = t.Controls[t.Controls.IndexOf(t.Controls.OfType<Label>().Single(l => l.Text == "EnabledLog")) + 1];
+        Control log = Box("EnabledLog");
         log.Text = "yes";
         string said = null;
         System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
