@@ -14,6 +14,7 @@ public class EventBusTests
         Assert.Equal(2, r.Count);
         Assert.Equal(new[] { "1234", "MicrosoftOffice", "WorkSheetEdited" }, r[0]);
         Assert.Equal(new[] { "5", "S", "E" }, r[1]);
+        Assert.Equal(new[] { "5", "S", "E" }, h.Parser("1.S.A\n5.S.E\n")[1]);
         Assert.Null(h.Parser(null));
     }
 

@@ -41,11 +41,13 @@ namespace DEBCommon2 {
             string service = "";
             string eventType = "";
 
+            // Lines may end in [CR,LF] or a bare LF; both become [CR,LF].
+            subscriptionFormattedString = subscriptionFormattedString.Replace("\r\n", "\n").Replace("\n", "\r\n");
+
             // Adds [CR,LF] characters to make it easier to seperate the lines.
             if (!subscriptionFormattedString.EndsWith("\r\n")) {
                 // This ensures the last line also ends with a carriage return, because a record is
-                // only emitted on '\r'. A string using bare '\n' line endings is never split and
-                // comes back as one record.
+                // only emitted on '\r'.
                 subscriptionFormattedString += "\r\n";
             }
             
