@@ -30,11 +30,11 @@ public class EventBusTests
     }
 
     [Fact]
-    public void RemoveEventLevelDropsCustomerAndClearEmpties()
+    public void RemoveEventLevelDropsThatServiceAndClearEmpties()
     {
-        h.AddEntry(s, "1.S.A\r\n2.S.A");
+        h.AddEntry(s, "1.S.A\r\n1.T.A\r\n2.S.A");
         h.RemoveEntry(s, SubscriptionType.EVENT, "1", "S");
-        Assert.Equal(new[] { "2.S.A" }, h.EntriesAsStrings(s));
+        Assert.Equal(new[] { "1.T.A", "2.S.A" }, h.EntriesAsStrings(s));
         h.Clear(s);
         Assert.Null(h.EntriesAsStrings(s));
     }

@@ -251,7 +251,7 @@ namespace DEBCommon2 {
                                 if (sName == _serviceName) {
 
                                     // remove existing subscription and return.
-                                    _subscriptions.Remove(cId);
+                                    _subscriptions[cId].Remove(sName);
                                     return;
                                 }
                             }
