@@ -40,13 +40,15 @@ public class EventBusTests
     }
 
     [Fact]
-    public void MatchUsesWildcardsButExactCustomerDecidesAlone()
+    public void MatchFallsBackToWildcardsAtEachLevel()
     {
         h.AddEntry(s, "1.*.A\r\n*.S.*");
         Assert.True(h.EntryExists(s, "1", "X", "A"));
         Assert.False(h.EntryExists(s, "1", "X", "B"));
         Assert.True(h.EntryExists(s, "2", "S", "B"));
-        Assert.False(h.EntryExists(s, "1", "S", "B"));
+        Assert.True(h.EntryExists(s, "1", "S", "B"));
+        h.AddEntry(s, "1.S.A\r\n1.*.A\r\n2.S.B\r\n*.S.B\r\n*.T.C\r\n*.*.C");
+        Assert.True(h.EntryExists(s, "1", "S", "A") && h.EntryExists(s, "2", "S", "B") && h.EntryExists(s, "3", "T", "C"));
     }
 
     [Fact]

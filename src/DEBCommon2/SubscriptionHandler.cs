@@ -266,9 +266,9 @@ namespace DEBCommon2 {
         }
 
         /// <summary>
-        /// Each level is checked exactly first, then against "*". The exact key always takes
-        /// precedence. If customer "1234" exists, its entries decide alone and a "*" customer is
-        /// never consulted, and services follow the same rule.
+        /// Each level is checked exactly first, then against "*". If customer "1234" exists but its
+        /// entries do not match, the "*" customer is consulted as well, and services follow the same
+        /// rule.
         /// </summary>
         public bool EntryExists(Subscription subscription, string customerId, string serviceName, string eventType) {
 
@@ -291,20 +291,23 @@ namespace DEBCommon2 {
                         return true;
                     }
 
-                } else if (_subscriptions[customerId].ContainsKey("*")) {
+                }
+                if (_subscriptions[customerId].ContainsKey("*")) {
 
                     if (_subscriptions[customerId]["*"].Contains(eventType) || _subscriptions[customerId]["*"].Contains("*")) {
                         return true;
                     }
                 }
                 
-            } else if (_subscriptions.ContainsKey("*")) {
+            }
+            if (_subscriptions.ContainsKey("*")) {
 
                 if (_subscriptions["*"].ContainsKey(serviceName)) {
                     if (_subscriptions["*"][serviceName].Contains(eventType) || _subscriptions["*"][serviceName].Contains("*")) {
                         return true;
                     }
-                } else if (_subscriptions["*"].ContainsKey("*")) {
+                }
+                if (_subscriptions["*"].ContainsKey("*")) {
                     if (_subscriptions["*"]["*"].Contains(eventType) || _subscriptions["*"]["*"].Contains("*")) {
                         return true;
                     }
