@@ -61,5 +61,6 @@ public class EventBusTests
         Assert.False(c.CreateProxy());
         Assert.True(notFound && !established);
         Assert.Null(c.GetStatusInfo());
+        Assert.Null(new EventBusHostPoint { Scheme = "net.tcp", Port = "8181", Path = "EventServer" }.Address);
     }
 }

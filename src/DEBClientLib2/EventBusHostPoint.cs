@@ -30,7 +30,7 @@ namespace DEBClientLib2
         {
             get
             {
-                if(Scheme != string.Empty && Machine != string.Empty && Port != string.Empty && Path != string.Empty)
+                if(!string.IsNullOrEmpty(Scheme) && !string.IsNullOrEmpty(Machine) && !string.IsNullOrEmpty(Port) && !string.IsNullOrEmpty(Path))
                     return "" + this.Scheme + "://" + this.Machine + ":" + this.Port + "/" + this.Path;
                 
                 return null;
