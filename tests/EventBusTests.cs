@@ -62,5 +62,6 @@ public class EventBusTests
         Assert.True(notFound && !established);
         Assert.Null(c.GetStatusInfo());
         Assert.Null(new EventBusHostPoint { Scheme = "net.tcp", Port = "8181", Path = "EventServer" }.Address);
+        c.ReportEventBytes("Added", new byte[] { 1 });
     }
 }

@@ -71,7 +71,7 @@ namespace DEBClient2
 					CL.CreateProxy();
 					break;
 				case "unsubscribe":
-					CL.Unsubscribe();
+					CL.Usbub();
 					break;
 				case "report":
 					Console.Write("Type >> ");

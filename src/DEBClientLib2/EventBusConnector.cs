@@ -352,6 +352,10 @@ namespace DEBClientLib2
             {
 
             }
+            catch (Exception ex)
+            {
+                Console.WriteLine("fix.2err:{0}, {1}", ex.Message, GetType());
+            }
         }
 
         public StatusInfo GetStatusInfo()
