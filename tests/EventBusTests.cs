@@ -63,5 +63,7 @@ public class EventBusTests
         Assert.Null(c.GetStatusInfo());
         Assert.Null(new EventBusHostPoint { Scheme = "net.tcp", Port = "8181", Path = "EventServer" }.Address);
         c.ReportEventBytes("Added", new byte[] { 1 });
+        Log.Instance.Clear();
+        Assert.Empty(Log.Instance.Entries);
     }
 }

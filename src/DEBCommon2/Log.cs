@@ -59,6 +59,7 @@ namespace DEBCommon2
 
         public void Clear()
         {
+            _entries.Clear();
             if(OnLogCleared != null) OnLogCleared(this);
         }
 
