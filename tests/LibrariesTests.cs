@@ -128,6 +128,8 @@ public class LibrariesTests
         string c = new AES("key", "iv", "salt").Encrypt("hello LabLink");
         Assert.Equal("hello LabLink", new AES("key", "iv", "salt").Decrypt(c));
         Assert.NotEqual(c, new AES("key", "iv", "pepper").Encrypt("hello LabLink"));
+        var aes = new AES("key", "iv", "salt");
+        Assert.Equal(new[] { c, c, "hello LabLink", "hello LabLink" }, new[] { aes.Encrypt("hello LabLink"), aes.Encrypt("hello LabLink"), aes.Decrypt(c), aes.Decrypt(c) });
     }
 
     [Fact]

@@ -194,7 +194,8 @@ namespace IPConnectClient
             //Convert the string to be encrypted in an array of bytes
             byte[] encryptMe = UnicodeEncoding.Unicode.GetBytes(plainText);
 
-            //Encrypt the literal
+            //Encrypt the literal; a transform that cannot be reused is made anew, so each text starts from the IV
+            if (!encryptor.CanReuseTransform) encryptor = AESProvider.CreateEncryptor();
             byte[] encryptedBytes = encryptor.TransformFinalBlock(encryptMe, 0, encryptMe.Length);
             
             //Convert the encrypted bytes to a string
@@ -209,7 +210,8 @@ namespace IPConnectClient
             //Convert the string to an array
             byte[] decryptMe = Convert.FromBase64String(secureText);
 
-            //Decrypt the byte array
+            //Decrypt the byte array; a transform that cannot be reused is made anew, so each text starts from the IV
+            if (!decryptor.CanReuseTransform) decryptor = AESProvider.CreateDecryptor();
             byte[] decryptedBytes = decryptor.TransformFinalBlock(decryptMe, 0, decryptMe.Length);
             
             //Get the decrypzted string
