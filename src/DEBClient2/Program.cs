@@ -95,9 +95,9 @@ namespace DEBClient2
 					DEBCommon2.StatusInfo info = CL.GetStatusInfo();
 					if(info != null)
 					{
-						int count = 0;
 						foreach(DEBCommon2.CustomerInfo ci in info.CustomerInfo)
 						{
+							int count = 0;
 							Console.WriteLine("CustomerId: {0}\n\tServices",ci.customerId);
 							foreach(string n in ci.serviceNames)
 							{
