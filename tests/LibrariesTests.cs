@@ -65,6 +65,9 @@ public class LibrariesTests
         var d = new Dictionary<string, string> { { "PID.5.1", "JANE" }, { "PID.30", "x" } };
         Assert.Equal("PID|||S1~S2^^^TQA||DOE^JANE||19301021|M", HL7ToXmlConverter.HL7ChangeVals(pid, d));
         Assert.Equal("MSH|^~\\&|p&q~r^s", HL7ToXmlConverter.HL7ToXmlVals("MSH|^~\\&|p&q~r^s"));
+        const string two = "MSH|^~\\&|a~b&c^d\rPID|||S1^^^TQA";
+        Assert.Equal(two, HL7ToXmlConverter.HL7ToXmlVals(two));
+        Assert.Equal("MSH|^~\\&|a~b&c^d\rPID|||S9^^^TQA", HL7ToXmlConverter.HL7ChangeVals(two, new Dictionary<string, string> { { "PID.3.0", "S9" } }));
     }
 
     [Fact]

@@ -281,7 +281,7 @@ namespace HL7ECSLib
 				foreach (XmlNode n in l)
 				{
 					if (XMLDebug) Console.WriteLine("PARAM:{0},{1}", n.Name, n.InnerText);
-					line = line + ndown(n.ChildNodes);
+					line = line + (line == string.Empty ? "" : ",") + ndown(n.ChildNodes);
 				}
 			}
 			string[] rv=line.Split(',','|','^','&','~');
@@ -339,7 +339,7 @@ namespace HL7ECSLib
 				foreach (XmlNode n in l)
 				{
 					if (XMLDebug) Console.WriteLine("PARAM:{0},{1}", n.Name, n.InnerText);
-					line = line + ndownVals(n.ChildNodes,0);
+					line = line + (line == string.Empty ? "" : "\r") + ndownVals(n.ChildNodes,0);
 				}
 			}
 			return line;
@@ -375,7 +375,7 @@ namespace HL7ECSLib
 				foreach (XmlNode n in m)
 				{
 					if (XMLDebug) Console.WriteLine("PARAM:{0},{1}", n.Name, n.InnerText);
-					line = line + ndownVals(n.ChildNodes, 0);
+					line = line + (line == string.Empty ? "" : "\r") + ndownVals(n.ChildNodes, 0);
 				}
 			}
             // Logging is switched off after each call, so EnableLog must be set again before every
@@ -433,7 +433,7 @@ namespace HL7ECSLib
 				foreach (XmlNode n in l)
 				{
 					if (XMLDebug) Console.WriteLine("PARAM:{0},{1}", n.Name, n.InnerText);
-					line = line + ndownTagVals(n.ChildNodes);
+					line = line + (line == string.Empty ? "" : "\r") + ndownTagVals(n.ChildNodes);
 				}
 			}
             return line;
