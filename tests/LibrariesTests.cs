@@ -96,11 +96,12 @@ public class LibrariesTests
         Thread.Sleep(500);
         var dib = new DICOMBase { PatientID = "P42", FirstName = "Rex Dog", ClinicPrefix = "CL1" };
         dib.AddDynamicTags("new segment", "ZXY.2", "Z9");
+        dib.AddDynamicTags("modality", "OBR.24", "DX");
         var order = new HL7Item { Messages = (string[])W4MHl7.SampleHL7ORM_O01Message.Clone() };
         string[] ack = DICOMBase.SendHL7Data(new IPNetSocket(), "127.0.0.1:" + port, "Lab.exe", dib, order, "ACC1");
         Assert.Equal("MSA|AA|00634188523811638599|", ack[1]);
         Assert.Contains("\rPID||^^^CL1|P42^^^CL1|^^^CL1|Rex^Dog|", got);
-        Assert.Contains("|02422H^Talrozo||ACC1|ACC1|ACC1|", got);
+        Assert.Contains("|02422H^Talrozo||ACC1|ACC1|ACC1||||DX|", got);
         Assert.Contains("\rZXY|zz^1^2^3^4^5^6^7^8^9^10|Z9|", got);
     }
 

@@ -383,8 +383,8 @@ namespace HL7ECSLib
                 changeval.Add("MSH.4", app.ToLower().Replace(".exe", ""));
                 changeval.Add("MSH.5", app.ToLower().Replace(".exe", ""));
                 changeval.Add("MSH.6", now);
-                // The fixed mappings are applied to the existing messages first. Dynamic tags are
-                // merged afterwards and affect only the segments appended below.
+                // Dynamic tags are merged into these fixed mappings before they are applied to the
+                // existing messages and to the segments appended below.
                 changeval.Add(MessageControlID, msgnr); // generate new every message
                 changeval.Add("PV1.2", "U");
                 changeval.Add("PV1.8", "Unknown");
@@ -430,11 +430,6 @@ namespace HL7ECSLib
                 changeval.Add("ZDS.7", dib.ClinicPrefix); //use clinic alias id
 
 
-                for (int i = 0; i < hl7.Messages.Length; i++)
-                {
-                    hl7.Messages[i] = HL7ToXmlConverter.HL7ChangeVals(hl7.Messages[i], changeval);
-
-                }
                 // This log only reports whether each dynamic tag would overwrite or add a mapping.
                 // The merge itself follows in the next loop.
                 if (dib.EnableLog)
@@ -494,6 +489,12 @@ namespace HL7ECSLib
                     {
                         changeval.Add(kv.Key, hl7t.TagValue);
                     }
+                }
+
+                for (int i = 0; i < hl7.Messages.Length; i++)
+                {
+                    hl7.Messages[i] = HL7ToXmlConverter.HL7ChangeVals(hl7.Messages[i], changeval);
+
                 }
 
                 // The segment names come from the text before the first '|' of each message. They
