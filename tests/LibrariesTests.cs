@@ -106,6 +106,16 @@ public class LibrariesTests
     }
 
     [Fact]
+    public void DicomRecordKeepsEachFieldApart()
+    {
+        string f = Path.GetTempFileName();
+        new DICOMBase { StudyId = "S1", PatientID = "P42", BornDate = "20200101", Exam = "CHEST", Doctor = "Dr", NPID = "lab", Time = "10:30" }.Save("(0019,1002)", f);
+        Assert.Equal("S1;P42;;;20200101;CHEST;Dr;lab;AMBULANT;10:30", File.ReadAllText(f + ".txt").Trim());
+        Assert.EndsWith("P42;;;20200101;CHEST;Dr;lab;AMBULANT;10:30", File.ReadAllText(f + ".dcm").Trim());
+        File.Delete(f); File.Delete(f + ".txt"); File.Delete(f + ".dcm");
+    }
+
+    [Fact]
     public void RisFieldMappingsSaveAndLoadOnce()
     {
         string file = typeof(BaseRIS).FullName + ".xml";

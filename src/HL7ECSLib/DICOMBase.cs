@@ -90,9 +90,7 @@ namespace HL7ECSLib
             {
                 using (StreamWriter sw = new StreamWriter(filename + ".txt", true))
                 {
-                    // There is no separator between BornDate and Exam, so the two run together in
-                    // the output line.
-                    string sLine = string.Format("{0};{1};{2};{3};{4}{5};{6};{7};{8};{9}",
+                    string sLine = string.Format("{0};{1};{2};{3};{4};{5};{6};{7};{8};{9}",
                         StudyId, PatientID, LastName, FirstName, BornDate, Exam, Doctor, NPID, StudyType, Time);
                     sw.WriteLine(sLine);
                 }
@@ -112,7 +110,7 @@ namespace HL7ECSLib
                     sw.WriteLine("0008,1040,{0}", Exam);
                     sw.WriteLine("0020,4000,{0}", Doctor);
                     sw.WriteLine("0010,0030,{0}", BornDate);
-                    string sLine = string.Format("{0};{1};{2};{3};{4}{5};{6};{7};{8}",
+                    string sLine = string.Format("{0};{1};{2};{3};{4};{5};{6};{7};{8}",
                         PatientID, LastName, FirstName, BornDate, Exam, Doctor, NPID, StudyType, Time);
                     sw.WriteLine(sLine);
                    
