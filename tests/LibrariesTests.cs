@@ -55,6 +55,8 @@ public class LibrariesTests
         Assert.Equal(Spot.PadRight(118), s.ToString());
         Assert.False(new Spot1520(new string(' ', 118)).IsValid());
         Assert.Throws<ArgumentException>(() => new Spot1520(Spot));
+        string below = XDocument.Parse(new Spot1520(Spot.Remove(49, 5).Insert(49, "<0.5 ").PadRight(118)).ToXml()).Root.Element("sample").Element("head").Element("line").Element("value").Value;
+        Assert.Equal("<0.5", below);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 
+using System.Security;
 using System.Text;
 using RALNOVO.ParserUtils;
 
@@ -226,8 +227,8 @@ namespace ObbeTia
         }
 
         /// <summary>
-        /// Builds one sample document per record. Element values are the parsed strings as they
-        /// stand. Simple elements are appended without line breaks, so each group's children share
+        /// Builds one sample document per record. Element values are the parsed strings, XML-escaped.
+        /// Simple elements are appended without line breaks, so each group's children share
         /// one line.
         /// </summary>
         public string ToXml()
@@ -245,28 +246,28 @@ namespace ObbeTia
             sb.AppendLine("<head>");
             // Every record from this class carries the same fixed result type.
             sb.AppendFormat("<{0}>{1}</{0}>", "resultstype", "SpotchemEL");
-            sb.AppendFormat("<{0}>{1}</{0}>", "requisitionid", this.Id);
-            sb.AppendFormat("<{0}>{1}</{0}>", "date", this.Date);
+            sb.AppendFormat("<{0}>{1}</{0}>", "requisitionid", SecurityElement.Escape(this.Id));
+            sb.AppendFormat("<{0}>{1}</{0}>", "date", SecurityElement.Escape(this.Date));
 
 
             // The three line elements sit inside head in assay order 1, 2, 3. Error marks,
             // correction flags, Time, Name and Error are not written to the output.
             sb.AppendLine("<line>");
-            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", this.Assyst1);
-            sb.AppendFormat("<{0}>{1}</{0}>", "value", this.Value1);
-            sb.AppendFormat("<{0}>{1}</{0}>", "units", this.Units1);
+            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", SecurityElement.Escape(this.Assyst1));
+            sb.AppendFormat("<{0}>{1}</{0}>", "value", SecurityElement.Escape(this.Value1));
+            sb.AppendFormat("<{0}>{1}</{0}>", "units", SecurityElement.Escape(this.Units1));
             sb.AppendLine("</line>");
 
             sb.AppendLine("<line>");
-            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", this.Assyst2);
-            sb.AppendFormat("<{0}>{1}</{0}>", "value", this.Value2);
-            sb.AppendFormat("<{0}>{1}</{0}>", "units", this.Units2);
+            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", SecurityElement.Escape(this.Assyst2));
+            sb.AppendFormat("<{0}>{1}</{0}>", "value", SecurityElement.Escape(this.Value2));
+            sb.AppendFormat("<{0}>{1}</{0}>", "units", SecurityElement.Escape(this.Units2));
             sb.AppendLine("</line>");
 
             sb.AppendLine("<line>");
-            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", this.Assyst3);
-            sb.AppendFormat("<{0}>{1}</{0}>", "value", this.Value3);
-            sb.AppendFormat("<{0}>{1}</{0}>", "units", this.Units3);
+            sb.AppendFormat("<{0}>{1}</{0}>", "assayname", SecurityElement.Escape(this.Assyst3));
+            sb.AppendFormat("<{0}>{1}</{0}>", "value", SecurityElement.Escape(this.Value3));
+            sb.AppendFormat("<{0}>{1}</{0}>", "units", SecurityElement.Escape(this.Units3));
             sb.AppendLine("</line>");
 
             sb.AppendLine("</head>");
