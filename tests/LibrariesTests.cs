@@ -105,6 +105,12 @@ public class LibrariesTests
         Assert.Contains("\rPID||^^^CL1|P42^^^CL1|^^^CL1|Rex^Dog|", got);
         Assert.Contains("|02422H^Talrozo||ACC1|ACC1|ACC1||||DX|", got);
         Assert.Contains("\rZXY|zz^1^2^3^4^5^6^7^8^9^10|Z9|", got);
+        string f = Path.GetTempFileName();
+        File.WriteAllText(f, "\vMSH|^~\\&|LAB\r\x1c\r");
+        Assert.Equal("MSA|AA|00634188523811638599|", new IPNetSocket { port = port }.SendFileToClient("127.0.0.1", "", new[] { f })[1]);
+        File.WriteAllText(f, "");
+        File.Delete(f);
+        Assert.Throws<FileNotFoundException>(() => new IPNetSocket { port = port }.SendFileToClient("127.0.0.1", "", new[] { f }));
     }
 
     [Fact]

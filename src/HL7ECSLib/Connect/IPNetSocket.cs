@@ -186,6 +186,7 @@ namespace HL7ECSLib.Connect
         {
 
             byte[] buffer = null;
+            string[] ack = null;
 
             try
             {
@@ -194,22 +195,24 @@ namespace HL7ECSLib.Connect
                 // Openes the file
                 foreach (string fileName in fileNames)
                 {
-                    FileStream fs = new FileStream(path + fileName, FileMode.Open, FileAccess.Read);
-                    BinaryReader br = new BinaryReader(fs);
-
-                    // Checks the filelenght
-                    long numBytes = new FileInfo(path + fileName).Length;
-                    buffer = br.ReadBytes((int)numBytes);
-                    buffers.Add(buffer);
+                    using (FileStream fs = new FileStream(path + fileName, FileMode.Open, FileAccess.Read))
+                    using (BinaryReader br = new BinaryReader(fs))
+                    {
+                        // Checks the filelenght
+                        long numBytes = new FileInfo(path + fileName).Length;
+                        buffer = br.ReadBytes((int)numBytes);
+                        buffers.Add(buffer);
+                    }
                 }
                 // Send to the server
-                SendClientWithDialog(serverIP, buffers);
+                ack = SendClientWithDialog(serverIP, buffers);
             }
             catch (Exception exp)
             {
                 Console.WriteLine(exp.Message);
+                throw;
             }
-            return null;
+            return ack;
         }
 
 
