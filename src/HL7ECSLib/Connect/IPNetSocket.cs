@@ -114,14 +114,17 @@ namespace HL7ECSLib.Connect
             if (b == null)
             {
                 Console.WriteLine("Error.StripHL7Control HL7 string is null");
+                return false;
             }
             else if (b.Length == 0)
             {
                 Console.WriteLine("Error.StripHL7Control HL7 string is empty");
+                return false;
             }
             else if (b.Length < 3)
             {
                 Console.WriteLine("Error.StripHL7Control HL7 string is below min length, current length={0}", b.Length);
+                return false;
             }
 
             byte buffer0 = b[0];
