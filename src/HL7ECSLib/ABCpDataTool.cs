@@ -128,8 +128,8 @@ namespace HL7ECSLib
             }
 
             StringBuilder res = new StringBuilder();
-            // Field values are inserted without XML escaping, so a '<' or '&' in the data produces
-            // malformed XML.
+            // Field values come from getValueFromXML, which returns InnerXml, so a '<' or '>' in
+            // the data arrives escaped.
             res.AppendLine("<vettest>");
             res.AppendLine("<patientinfo>");
             res.Append(header.ToString());
