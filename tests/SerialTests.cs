@@ -1,4 +1,7 @@
+using System;
+using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -14,5 +17,20 @@ public class SerialTests
             Assert.Equal("COM1 not found", form.Controls.OfType<TextBox>().Single().Text);
             Assert.NotEmpty(form.Controls.OfType<Label>().Single().Text);
         }
+    }
+
+    // Both barcode windows open their default port in the constructor (here Mono's /dev/ttyS0):
+    // startSystem then keeps that open port.
+    [Fact]
+    public void BarcodeWindowsKeepTheOpenPortInStartSystem()
+    {
+        foreach (var form in new Form[] { new TelreLix.BarcodeReaderForm(), new TelreLix.Form1() })
+            using (form)
+            {
+                var port = (SerialPort)form.GetType().GetField("serialPort1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                bool wasOpen = port.IsOpen;
+                form.GetType().GetMethod("startSystem").Invoke(form, null);
+                Assert.Equal(wasOpen, port.IsOpen);
+            }
     }
 }

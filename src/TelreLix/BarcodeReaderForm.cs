@@ -158,17 +158,20 @@ namespace TelreLix
         }
 
         /// <summary>
-        /// PortName cannot be changed while the port is open, and Open throws if the port is absent
-        /// or already open; the text box becomes writable only once the port is open.
+        /// PortName cannot be changed while the port is open, so a port already open keeps its name
+        /// and stays open; Open throws if the port is absent; the text box becomes writable only once
+        /// the port is open.
         /// </summary>
         public void startSystem()
         {
-            serialPort1.PortName = "COM1";
+            if (!serialPort1.IsOpen)
+                serialPort1.PortName = "COM1";
             serialPort1.BaudRate = 9600;
 
             try
             {
-                serialPort1.Open();
+                if (!serialPort1.IsOpen)
+                    serialPort1.Open();
             }
             catch (Exception exc)
             {

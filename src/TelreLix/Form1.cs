@@ -157,13 +157,15 @@ namespace TelreLix
          /// </summary>
          public void startSystem()
         {
-            // Barcode reader is connected to COM1
-            serialPort1.PortName = "COM1";
+            // Barcode reader is connected to COM1; a port already open keeps its name and stays open.
+            if (!serialPort1.IsOpen)
+                serialPort1.PortName = "COM1";
             serialPort1.BaudRate = 9600;
 
             try
             {
-                serialPort1.Open();
+                if (!serialPort1.IsOpen)
+                    serialPort1.Open();
             }
             catch (Exception ex)
             {
