@@ -92,14 +92,17 @@ namespace TelreLix
             int value = (int)msg.WParam;
             if (value == DBT_DEVICEARRIVAL)
             {
-                // Arrival fires for any registered device, so COM1 is looked up before opening.
+                // Arrival fires for any registered device, so COM1 is looked up before opening, and a
+                // port already open is left as it is.
                 if (SerialPort.GetPortNames().Contains("COM1"))
                 {
                     try
                     {
-                        txtBarcode.Text = "COM1 is opened succesfully";
-
-                        serialPort1.Open();
+                        if (!serialPort1.IsOpen)
+                        {
+                            serialPort1.Open();
+                            txtBarcode.Text = "COM1 is opened succesfully";
+                        }
                     }
 
                     catch (UnauthorizedAccessException)

@@ -90,8 +90,11 @@ namespace TelreLix
                 {
                     try
                     {
-                        txtBarcode.Text = @"COM1 is opened succesfully";
-                        serialPort1.Open();
+                        if (!serialPort1.IsOpen)
+                        {
+                            serialPort1.Open();
+                            txtBarcode.Text = @"COM1 is opened succesfully";
+                        }
                     }
                     catch (UnauthorizedAccessException)
                     {
