@@ -20,9 +20,9 @@ public class SerialTests
     }
 
     // Both barcode windows open their default port in the constructor (here Mono's /dev/ttyS0):
-    // startSystem then keeps that open port.
+    // startSystem then keeps that open port, and a device removal that leaves no COM1 closes it.
     [Fact]
-    public void BarcodeWindowsKeepTheOpenPortInStartSystem()
+    public void BarcodeWindowsKeepTheOpenPortInStartSystemAndCloseItOnRemoval()
     {
         foreach (var form in new Form[] { new TelreLix.BarcodeReaderForm(), new TelreLix.Form1() })
             using (form)
@@ -31,6 +31,11 @@ public class SerialTests
                 bool wasOpen = port.IsOpen;
                 form.GetType().GetMethod("startSystem").Invoke(form, null);
                 Assert.Equal(wasOpen, port.IsOpen);
+                // WM_DEVICECHANGE with DBT_DEVICEREMOVECOMPLETE, as the window procedure receives it
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { Message.Create(form.Handle, 0x0219, (IntPtr)0x8004, IntPtr.Zero) });
+                Assert.Equal("Barcode Reader removed", form.Controls.OfType<TextBox>().Single().Text);
+                Assert.False(port.IsOpen);
             }
     }
 }

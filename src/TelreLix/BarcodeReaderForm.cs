@@ -113,11 +113,12 @@ namespace TelreLix
             }
             else if (value == DBT_DEVICEREMOVECOMPLETE)
             {
-                // Removal is reported only when COM1 has actually left the port list.
+                // The port is closed and removal reported only when COM1 has actually left the port list.
                 if (!(SerialPort.GetPortNames().Contains("COM1")))
                 {
                     try
                     {
+                        serialPort1.Close();
                         txtBarcode.Text = "Barcode Reader removed";
                     }
 

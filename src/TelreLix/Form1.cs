@@ -104,11 +104,12 @@ namespace TelreLix
             }
             if (wp == 32772) // DBT_DEVICEREMOVECOMPLETE
             {
-                // The removal text is shown only once COM1 has left the port list.
+                // The port is closed and the removal text shown only once COM1 has left the port list.
                 if (!SerialPort.GetPortNames().Contains("COM1"))
                 {
                     try
                     {
+                        serialPort1.Close();
                         txtBarcode.Text = @"Barcode Reader removed";
 
                     }
