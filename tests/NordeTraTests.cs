@@ -87,6 +87,20 @@ public class NordeTraTests : IDisposable
     }
 
     [Fact]
+    public void QuickConfigReachesACloudHostByNameOverTls()
+    {
+        // A cloud host by name rather than this machine's loopback: what quick config sends first is a TLS handshake.
+        TcpListener l = new TcpListener(IPAddress.Any, 0);
+        l.Start();
+        string host = Dns.GetHostName() + ":" + ((IPEndPoint)l.LocalEndpoint).Port;
+        var first = System.Threading.Tasks.Task.Run(() => { using (TcpClient c = l.AcceptTcpClient()) return c.GetStream().ReadByte(); });
+        Run("mono", $"NordeTra.exe -c -client:Acme -cloud:{host} -pwpost:Pw");
+        l.Stop();
+        Assert.Equal(0x16, first.Result);
+        Assert.Equal($"https://{host}/lab/wsgarverel.asmx", ReadConfig().WebserviceURL);
+    }
+
+    [Fact]
     public void QuickConfigIsSkippedWithoutExeConfig()
     {
         File.Delete(Path.Combine(dir, "NordeTra.exe.config"));

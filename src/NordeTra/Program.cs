@@ -206,6 +206,8 @@ namespace NordeTra
                 string client = "DemoClient";
                 string webserver = "demo-client.example";
                 string pwpost = "DemoPost";
+                // The derived password goes to the cloud over TLS; only this machine's own loopback keeps plain HTTP.
+                string scheme = "https";
                 string path = "/lab";
                 string location = "1";
 
@@ -238,7 +240,8 @@ namespace NordeTra
                                     // test
                                     try
                                     {
-                                        WebRequest webRequest = WebRequest.Create(string.Format("http://{0}", webserver));
+                                        scheme = new Uri("http://" + webserver).IsLoopback ? "http" : "https";
+                                        WebRequest webRequest = WebRequest.Create(string.Format("{1}://{0}", webserver, scheme));
                                         webRequest.Credentials = CredentialCache.DefaultCredentials;
 
                                         WebResponse webResponse = webRequest.GetResponse();
@@ -353,9 +356,9 @@ namespace NordeTra
                         sw.WriteLine("\tpwpost: {0}", "****");
                         Config config = Serializer.DeSerializeObjectXml<Config>(fi.DirectoryName + @"\config.xml");
                         config.EnabledLog = true;
-                        config.WebserviceURL = string.Format("http://{0}{1}/wsgarverel.asmx", webserver, path);
-                        string urlcloud_labconfig = string.Format("http://{0}{1}/WSLabConfig.asmx", webserver, path);
-                        string urlcloud = string.Format("http://{0}{1}/default.aspx", webserver, path);
+                        config.WebserviceURL = string.Format("{2}://{0}{1}/wsgarverel.asmx", webserver, path, scheme);
+                        string urlcloud_labconfig = string.Format("{2}://{0}{1}/WSLabConfig.asmx", webserver, path, scheme);
+                        string urlcloud = string.Format("{2}://{0}{1}/default.aspx", webserver, path, scheme);
                         // For example, client "Acme" with location "1" gives "GARVERELAcme-1".
                         config.LABLinkName = string.Format("GARVEREL{0}-{1}", client, location);
 
@@ -440,6 +443,7 @@ namespace NordeTra
                                         Address = new EndpointAddress(config.WebserviceURL)
                                     }
                                 };
+                                if (scheme == "https") ((BasicHttpBinding)cloudprovider.Endpoint.Binding).Security.Mode = BasicHttpSecurityMode.Transport;
 
                                 // Sends the derived client, user and password to the cloud. Any
                                 // failure is logged with the web page where it can be done by

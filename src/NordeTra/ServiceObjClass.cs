@@ -120,7 +120,10 @@ namespace NordeTra
 
         private static WSGarveRelSoapClient Cloud()
         {
-            return new WSGarveRelSoapClient { Endpoint = { Address = new EndpointAddress(config.WebserviceURL) } };
+            WSGarveRelSoapClient cloud = new WSGarveRelSoapClient { Endpoint = { Address = new EndpointAddress(config.WebserviceURL) } };
+            // An https URL (as quick config writes for a cloud host) takes TLS.
+            if (cloud.Endpoint.Address.Uri.Scheme == Uri.UriSchemeHttps) ((BasicHttpBinding)cloud.Endpoint.Binding).Security.Mode = BasicHttpSecurityMode.Transport;
+            return cloud;
         }
 
         static void plugin_EquipmentReceive(object sender, EventArgs e)
