@@ -74,7 +74,9 @@ public class NordeTraTests : IDisposable
     public void QuickConfigRewritesConfigRegistersUserAndRemovesCopy()
     {
         StartStandIn();
-        Run("mono", $"NordeTra.exe -c -client:Acme -cloud:127.0.0.1:{port} -path:lab/ -location:2 -pwpost:Pw -copy:alvo;alvo2");
+        // Given twice, as when quick config is run again: the copy is made once.
+        for (int i = 0; i < 2; i++)
+            Run("mono", $"NordeTra.exe -c -client:Acme -cloud:127.0.0.1:{port} -path:lab/ -location:2 -pwpost:Pw -copy:alvo;alvo2");
         Config c = ReadConfig();
         Assert.Equal(($"http://127.0.0.1:{port}/lab/wsgarverel.asmx", "GARVERELAcme-2", "AcmePw"), (c.WebserviceURL, c.LABLinkName, c.WebserviceUploadPassword));
         Assert.Equal(new[] { "alvo", "alvo2" }, c.LABProviders.Select(p => p.Alias));

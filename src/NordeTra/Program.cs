@@ -383,7 +383,9 @@ namespace NordeTra
                             // given in one option, separated by ';'.
                             if (provider_remove.Split(new char[] { ';' }).Where(s => s == provider.Alias).Count() > 0)   config.LABProviders.Remove(provider);
 
-                            if (provider_copy != "" && provider_copy.Split(new char[] { ';' }).Where(s => s == provider.Alias).Count() > 0)
+                            // Only the source alias is copied, and only while no provider has the new alias yet.
+                            if (provider_copy != "" && provider_copy.Split(new char[] { ';' })[0] == provider.Alias
+                                && !config.LABProviders.Any(q => q.Alias == provider_copy.Split(new char[] { ';' })[1]))
                             {
                                 LABProvider newprovider = new LABProvider();
                                 // The copy gets an empty ID and is hidden. Log settings, address
