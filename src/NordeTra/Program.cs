@@ -148,10 +148,10 @@ namespace NordeTra
                                 foreach (Process p in Process.GetProcessesByName(current.ProcessName))
                                 {
                                     Console.WriteLine("List quit: {0}", p.TotalProcessorTime);
-                                    // The running process picks out its own entry by comparing CPU
-                                    // time, not process id. Every other process with the same name
-                                    // is killed, including a running service instance.
-                                    if (current.TotalProcessorTime != p.TotalProcessorTime)
+                                    // The running process picks out its own entry by its process id.
+                                    // Every other process with the same name is killed, including a
+                                    // running service instance.
+                                    if (current.Id != p.Id)
                                     {
                                         Console.WriteLine("Now quit: {0}", current.TotalProcessorTime);
                                         p.Kill();
