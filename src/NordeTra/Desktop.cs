@@ -5,13 +5,16 @@ using System.Security.Principal;
 namespace NordeTra {
     public static class Desktop
     {
-        private const long DESKTOP_SWITCHDESKTOP = 0x0100;
+        private const uint DESKTOP_SWITCHDESKTOP = 0x0100;
 
         [DllImport("user32.dll", EntryPoint = "OpenDesktop", CharSet = CharSet.Auto)]
-        private static extern IntPtr OpenDesktop(String lpszDesktop, uint dwFlags, bool fInherit, long dwDesiredAccess);
+        private static extern IntPtr OpenDesktop(String lpszDesktop, uint dwFlags, bool fInherit, uint dwDesiredAccess);
 
         [DllImport("user32.dll", EntryPoint = "SwitchDesktop")]
         private static extern bool SwitchDesktop(IntPtr hDesktop);
+
+        [DllImport("user32.dll", EntryPoint = "CloseDesktop")]
+        private static extern bool CloseDesktop(IntPtr hDesktop);
 
         /// <summary>
         /// Returns true when SwitchDesktop to the default desktop fails, which happens while the
@@ -20,13 +23,17 @@ namespace NordeTra {
         /// </summary>
         public static bool IsLocked()
         {
-            // The access mask is declared as long, so it is marshalled as 64 bits.
+            // The access mask is a 32-bit DWORD.
             IntPtr desktop = OpenDesktop("Default", 0, false, DESKTOP_SWITCHDESKTOP);
 
             if (IntPtr.Zero == desktop) // Error
                 return false;
             else
-                return SwitchDesktop(desktop);
+            {
+                bool switched = SwitchDesktop(desktop);
+                CloseDesktop(desktop);
+                return !switched;
+            }
         }
     }
 }
