@@ -23,10 +23,10 @@ namespace ZenmeZa {
         [StructLayout(LayoutKind.Sequential)]
         private struct MSG
         {
-            public int hwmd;
+            public IntPtr hwmd;
             public int message;
-            public int wParam;
-            public int lParam;
+            public IntPtr wParam;
+            public IntPtr lParam;
             public int time;
             public GSLevEdMainWin.POINTAPI pt;
         }
@@ -38,7 +38,7 @@ namespace ZenmeZa {
 
         // Methods
         [DllImport("user32.dll", EntryPoint = "PeekMessage", SetLastError = true)]
-        private static extern bool PeekMessage(ref GSLevEdMainWin.MSG lpMsg, int hwnd, int wMsgFilterMin, int wMsgFilterMax, GSLevEdMainWin.PeekMessageOption wRemoveMsg);
+        private static extern bool PeekMessage(ref GSLevEdMainWin.MSG lpMsg, IntPtr hwnd, int wMsgFilterMin, int wMsgFilterMax, GSLevEdMainWin.PeekMessageOption wRemoveMsg);
         [DllImport("user32.dll", EntryPoint = "TranslateMessage", SetLastError = true)]
         private static extern bool TranslateMessage(ref GSLevEdMainWin.MSG lpMsg);
         [DllImport("user32.dll", EntryPoint = "DispatchMessage", SetLastError = true)]
@@ -78,7 +78,7 @@ namespace ZenmeZa {
 			{
                 // PM_REMOVE takes the message off the queue, so each one is dispatched once.
                 // Window and filter 0 take any message for this thread.
-                if (PeekMessage(ref lpMsg, 0, 0, 0, GSLevEdMainWin.PeekMessageOption.PM_REMOVE))
+                if (PeekMessage(ref lpMsg, IntPtr.Zero, 0, 0, GSLevEdMainWin.PeekMessageOption.PM_REMOVE))
                 {
                     // WM_QUIT is never dispatched; reaching it ends the loop.
                     if (lpMsg.message == WM_QUIT)
