@@ -207,8 +207,8 @@ namespace NordeTra
 
 
         /// <summary>
-        /// A single field shared by all calls. Two quick StartProcess calls can both launch the
-        /// second path, because the thread reads the field after it has been overwritten.
+        /// The path of the last call. Each call's thread is handed its own path, so two quick calls
+        /// each launch theirs.
         /// </summary>
         string sFilePath = "";
 
@@ -219,7 +219,7 @@ namespace NordeTra
         public bool StartProcess(string filePath)
         {
             sFilePath = filePath;
-            Thread thr = new Thread(Thread_StartProcess);
+            Thread thr = new Thread(() => Thread_StartProcess(filePath));
             thr.Start();
 
             return true;
@@ -230,7 +230,7 @@ namespace NordeTra
         /// desktop must be set before Process.Start so that the child gets winsta0 and the default
         /// desktop.
         /// </summary>
-        void Thread_StartProcess(          )
+        void Thread_StartProcess(string filePath)
         {
             // The original station handle is only logged and never restored, so the whole process
             // stays on winsta0 afterwards.
@@ -265,8 +265,8 @@ namespace NordeTra
 
             try
             {
-                extProcess = new Process();
-                extProcess.StartInfo.FileName = sFilePath;
+                Process extProcess = new Process();
+                extProcess.StartInfo.FileName = filePath;
                 extProcess.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
                 // Start returns false when an existing process is reused, for example when a
                 // document opens in an application that is already running.
@@ -281,7 +281,7 @@ namespace NordeTra
             }
             catch (System.ComponentModel.Win32Exception e)
             {
-                Console.WriteLine("Start {0} failed. Error: {1}", sFilePath, e.Message);
+                Console.WriteLine("Start {0} failed. Error: {1}", filePath, e.Message);
             }
         }
         private Process extProcess;
