@@ -20,7 +20,7 @@ namespace Utilities.WindowsServices
         [DllImport("advapi32.dll", EntryPoint = "CreateService")]
         public static extern IntPtr CreateService(IntPtr SC_HANDLE, string lpSvcName, string lpDisplayName,
             int dwDesiredAccess, int dwServiceType, int dwStartType, int dwErrorControl, string lpPathName,
-            string lpLoadOrderGroup, int lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword);
+            string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies, string lpServiceStartName, string lpPassword);
 
         [DllImport("advapi32.dll", EntryPoint = "DeleteService")]
         public static extern int DeleteService(IntPtr SVHANDLE);
@@ -77,12 +77,12 @@ namespace Utilities.WindowsServices
 
                 // A zero handle means the service manager could not be opened, and the method
                 // falls through to return false.
-                if (sc_handle.ToInt32() != 0)
+                if (sc_handle != IntPtr.Zero)
                 {
                     IntPtr sv_handle = MyServiceInstaller.CreateService(sc_handle, svcName,
                         svcDispName,SERVICE_ALL_ACCESS, SERVICE_WIN32_OWN_PROCESS,
-                        SERVICE_AUTO_START, SERVICE_ERROR_NORMAL, svcPath, null, 0, null, null, null);
-                    if (sv_handle.ToInt32() == 0)
+                        SERVICE_AUTO_START, SERVICE_ERROR_NORMAL, svcPath, null, IntPtr.Zero, null, null, null);
+                    if (sv_handle == IntPtr.Zero)
                     {
                         MyServiceInstaller.CloseServiceHandle(sc_handle);
                         return false;
@@ -119,7 +119,7 @@ namespace Utilities.WindowsServices
             int GENERIC_WRITE = 0x40000000;
             IntPtr sc_hndl = MyServiceInstaller.OpenSCManager(null, null, GENERIC_WRITE);
 
-            if (sc_hndl.ToInt32() != 0)
+            if (sc_hndl != IntPtr.Zero)
             {
                 int DELETE = 0x10000;
                 // The third argument carries the requested access mask; DELETE is the only right
@@ -128,7 +128,7 @@ namespace Utilities.WindowsServices
 
                 // A zero handle covers an unknown service name as well as denied access; both
                 // return false.
-                if (svc_hndl.ToInt32() == 0)
+                if (svc_hndl == IntPtr.Zero)
                 {
                     MyServiceInstaller.CloseServiceHandle(sc_hndl);
                     return false;
