@@ -49,8 +49,8 @@ namespace ZenmeZa
                 MemoryStream output = new MemoryStream();
                 transform.Transform(doc, null, output);
                 result = string.Format("<?xml version='1.0'?><xml>fejl i {0}, i forhold til xml indhold</xml>".Replace('\'', '"'), xslfile);
-                // Output of 20 bytes or fewer counts as a failed transform. The output is read as
-                // ASCII, so non-ASCII bytes come back as '?'.
+                // Output of 20 bytes or fewer counts as a failed transform. The output starts with
+                // the UTF-8 byte order mark the transform writes, and the reader decodes by it.
                 if (output.Position > 20)
                 {
                     output.Position = 0;
