@@ -431,9 +431,10 @@ namespace NordeTra
                             FieldInfo pp2 = _obj.GetType().GetField("DefaultPortInfo", BindingFlags.Public | BindingFlags.Instance);
                             if (null != pp2)
                             {
-                                foreach (FieldInfo fi in pp2.GetType().GetFields())
+                                foreach (FieldInfo fi in pp2.FieldType.GetFields())
                                 {
-                                    Console.WriteLine("_ipx:{0}: {1}, {2}", pp2.GetType(), fi.Name, fi.GetValue(_obj));
+                                    Console.WriteLine("_ipx:{0}: {1}, {2}", pp2.FieldType, fi.Name, fi.GetValue(pp2.GetValue(_obj)));
+                                    _ipx.GetType().GetField(fi.Name).SetValue(_ipx, fi.GetValue(pp2.GetValue(_obj)));
                                 }
                             }
                             
