@@ -30,10 +30,10 @@ namespace ConfigHandler
 
             XmlSerializer x = new XmlSerializer(cfg.GetType());
             // The path is relative, so the file is written to the process's current working
-            // directory. The writer is not closed if Serialize throws.
+            // directory. The writer is closed even if Serialize throws.
             TextWriter tw = new StreamWriter("Config.xml");
-            x.Serialize(tw, this);
-            tw.Close();
+            try { x.Serialize(tw, this); }
+            finally { tw.Close(); }
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace ConfigHandler
 
             XmlSerializer x = new XmlSerializer(cfg.GetType());
             TextReader tr = new StreamReader("Config.xml");
-            cfg = (Config)x.Deserialize(tr);
-            tr.Close();
+            try { cfg = (Config)x.Deserialize(tr); }
+            finally { tr.Close(); }
             return cfg;
         }
     }
