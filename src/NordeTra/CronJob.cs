@@ -11,11 +11,12 @@ namespace NordeTra
         {
         }
         /// <summary>
-        /// Creates a domain that is neither used nor unloaded, so repeated calls accumulate them.
+        /// Creates a domain and unloads it again, so repeated calls leave none behind.
         /// </summary>
         public void Show()
         {
             AppDomain domain = AppDomain.CreateDomain("monitor");
+            AppDomain.Unload(domain);
         }
         /// <summary>
         /// Timer-callback signature. doCommand handlers get null as their EventArgs.

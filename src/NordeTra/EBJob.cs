@@ -11,11 +11,12 @@ namespace NordeTra
         {
         }
         /// <summary>
-        /// The created domain is never used or unloaded; each call leaves another domain loaded.
+        /// The created domain is unloaded again; repeated calls leave none behind.
         /// </summary>
         public void Show()
         {
             AppDomain domain = AppDomain.CreateDomain("monitor");
+            AppDomain.Unload(domain);
         }
         /// <summary>
         /// Has the signature of a TimerCallback. The handler gets a null EventArgs.

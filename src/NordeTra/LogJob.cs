@@ -9,11 +9,12 @@ namespace NordeTra
         {
         }
         /// <summary>
-        /// Each call leaves another unused domain loaded.
+        /// The domain is unloaded again, so repeated calls leave none behind.
         /// </summary>
         public void Show()
         {
             AppDomain domain = AppDomain.CreateDomain("monitor");
+            AppDomain.Unload(domain);
         }
         /// <summary>
         /// Suits a timer callback; handlers receive null EventArgs.
