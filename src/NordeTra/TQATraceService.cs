@@ -8,6 +8,7 @@ using System.ServiceProcess;
 using System.ComponentModel;
 using System.ServiceModel;
 using Microsoft.Win32;
+using ZenmeZa;
 
 namespace NordeTra {
     public class TQATraceService:ServiceBase {
@@ -92,13 +93,14 @@ namespace NordeTra {
         protected override void OnShutdown()
         {
             base.OnShutdown();
-            // Exceptions from STOP are swallowed so that shutdown still completes.
+            // Exceptions from STOP are logged and swallowed so that shutdown still completes.
             try
             {
                 ServiceObjClass.STOP();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Default.Error(e);
             }
         }
         protected override void OnStop()
@@ -107,8 +109,9 @@ namespace NordeTra {
             {
                 ServiceObjClass.STOP();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Logger.Default.Error(e);
             }
         }
 
