@@ -149,6 +149,23 @@ public class PluginTests
         Assert.EndsWith("plugintest.pdf.PDF", file);
     }
 
+    [Fact]
+    public void BaseLinkStartsWithoutProviderAndStopsItsTestWithoutDataFolder()
+    {
+        Assert.True(new NSBaseLink().Start());
+        var p = new NSBaseLink();
+        Setup(p, "BaseLink", "127.0.0.1", 1270);
+        p.Install();
+        typeof(NSBaseLink).GetField("_folder", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(p, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+        p.EquipmentReceive += (s, e) => { };
+        p.EquipmentReceiveFile += (s, e) => { };
+        // The tick shows a message box that the test stopped; a timer on this thread answers it.
+        var answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+        answer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList()) f.Close(); };
+        Assert.Null(Record.Exception(() => p.DoSomethingForTest(null)));
+        answer.Stop();
+    }
+
     // One frame's payload from the analyser: a sample header line, then one line per analyte.
     const string SciFrame = "R,1,GEN1,1,S-42,Canine,2,14/12/2026,12:00,Serum,x,y\r\nGLU,5.5,,mmol/L,0,0\r\nUREA,7.2,H,mmol/L,0,0\r\n";
 

@@ -139,16 +139,19 @@ namespace BrabeNexInterLink
         {
             runIsNeverCalled = false;
             Assembly asm = Assembly.GetExecutingAssembly();
-            // p must not be null here, since its TranslateDocs are read below.
+            // p is null when no provider is attached; there are then no translations to add.
             LABProvider p = Install(asm);
 
             System.Threading.TimerCallback f = new System.Threading.TimerCallback(DoSomethingForTest);
             // First tick after 1 s, then every 20 s, on a thread pool thread; the translations are
             // added right after, before that first tick.
             stateTimer = new System.Threading.Timer(f, null, 1000, 20000);
-            foreach (OnDoTranslate doc in p.TranslateDocs)
+            if (p != null)
             {
-                translates.Add(doc);
+                foreach (OnDoTranslate doc in p.TranslateDocs)
+                {
+                    translates.Add(doc);
+                }
             }
             return true;
         }
@@ -232,7 +235,8 @@ namespace BrabeNexInterLink
                 }
                 // Raised on every tick that gets this far, even when no file was sent.
                 if (EquipmentTickAlive != null) EquipmentTickAlive(this, null);
-                if (EquipmentReceiveFile != null)
+                // A stopped test (such as a missing data folder) sends no PDF either.
+                if (EquipmentReceiveFile != null && CanTest)
                 {
                     // Find pdf file.
                     string[] files = Directory.GetFiles(_folder + "\\data\\", "*.pdf");                    
