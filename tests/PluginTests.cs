@@ -87,7 +87,7 @@ public class PluginTests
     public void PsiLisAstmGivesEachPatientRecordItsOwnResultAndReplaysItsFiles()
     {
         var p = new PSIlisASTM();
-        // The listener starts only on an address of this machine as its host name resolves.
+        // The listener starts on an address of this machine as its host name resolves.
         string ip = Dns.GetHostByName(Environment.MachineName).AddressList.First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
         int port = 48000 + new Random().Next(900);
         string b = Setup(p, "PSI", ip, port);
@@ -107,6 +107,21 @@ public class PluginTests
         // The replay follows the transmission and carries its own requisition id.
         Assert.Contains("<requisitionid>REQ9</requisitionid>", got.Single(r => r.StartsWith("REQ9|FILE|")));
         Assert.True(File.Exists(b + "data/done_PSI_1.xml"));
+    }
+
+    [Fact]
+    public void PsiLisAstmListensOnItsDefaultHostName()
+    {
+        var p = new PSIlisASTM();
+        int port = 48000 + new Random().Next(900);
+        Setup(p, "PSI", p.DefaultPortInfo.LabEqAddress, port);
+        var got = Collect(p);
+        p.Start();
+        Thread.Sleep(500);
+        SendAstm("127.0.0.1", port, @"H|\^&|||PSILIS", "P|1|PAT001", "O|1|REQ1001", "R|1|^^^GLU|5.4|mmol/L", "L|1|N");
+        p.Stop();
+        Assert.True(Wait(got, 1));
+        Assert.StartsWith("REQ1001|PSILIS|", got[0]);
     }
 
     [Fact]

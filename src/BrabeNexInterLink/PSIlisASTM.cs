@@ -248,8 +248,12 @@ namespace BrabeNexInterLink
             IPHostEntry host2 = Dns.GetHostByName(Environment.MachineName);
             IPAddress[] addresses = host2.AddressList;
             bool x = false;
-            // The listener thread is only started when the configured address matches one of this
-            // machine's addresses exactly as text, so a host name such as localhost never matches.
+            // A host name such as the default localhost stands for its first IPv4 address, since the
+            // listener parses a dotted address; a loopback address is always on this machine.
+            foreach (IPAddress named in Dns.GetHostAddresses(host.IPAddress))
+                if (named.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { host.IPAddress = named.ToString(); x = IPAddress.IsLoopback(named); break; }
+            // Otherwise the listener thread is only started when the address matches one of this
+            // machine's addresses as text.
             for (int i = 0; i < addresses.Length; i++)
             {
                 Console.WriteLine("IP Address {0}: {1} ", i, addresses[i].ToString());
