@@ -12,7 +12,7 @@ public class AlvoVoTests
     {
         data = ack = null;
         var p = new BM800Protocol();
-        p.LabProtocolData_Received += (s, e) => data = Encoding.ASCII.GetString((byte[])s);
+        p.LabProtocolData_Received += (s, e) => data = Encoding.UTF8.GetString((byte[])s);
         p.LabProtocolACK_DataReceived += (s, e) => ack = Encoding.UTF8.GetString((byte[])s);
         return p.Data(buffer);
     }
@@ -28,6 +28,10 @@ public class AlvoVoTests
         // CRLF counts as LF in the sum; the ack carries the End:Msg id and its own checksum.
         Assert.Equal("<!--:Begin:Chksum:1:-->\n<!--:Ack:Msg:7:0:-->\n<!--:End:Chksum:1:144:78:-->", ack);
         Assert.DoesNotContain("Begin", Encoding.UTF8.GetString(buffer.ToArray()));
+        // A frame that ends the buffer leaves nothing behind.
+        buffer = Bytes(ZenmeZaTests.Sample);
+        Feed(buffer);
+        Assert.Empty(buffer);
     }
 
     [Fact]
@@ -44,20 +48,42 @@ public class AlvoVoTests
     }
 
     [Fact]
-    public void NoAckOnChecksumMismatchOrWhenNotAsked()
+    public void AccentedFrameIsHandedOnWholeAndRemovedByItsBytes()
+    {
+        string accented = ZenmeZaTests.Sample.Replace("R-1001", "Zoë").Replace(":143:192:", ":11:209:");
+        var buffer = Bytes(accented + "\n" + "<!--:Begin");
+        Feed(buffer);
+        Assert.Equal(accented, data);
+        Assert.Equal("<!--:Begin", Encoding.UTF8.GetString(buffer.ToArray()));
+    }
+
+    [Fact]
+    public void FrameWithoutMsgMarkerIsRemovedAndTheNextHandled()
+    {
+        // An acknowledgement frame, then a blank line (records are split on two NewLines), then a data frame.
+        string ackFrame = "<!--:Begin:Chksum:1:-->\n<!--:Ack:Msg:7:0:-->\n<!--:End:Chksum:1:98:99:-->";
+        Assert.True(Feed(Bytes(ackFrame + System.Environment.NewLine + System.Environment.NewLine + ZenmeZaTests.Sample + "\r\n")));
+        Assert.Equal(ZenmeZaTests.Sample, data);
+    }
+
+    [Fact]
+    public void ChecksumMismatchIsDroppedAndUnaskedFrameNotAcknowledged()
     {
         Feed(Bytes(ZenmeZaTests.Sample.Replace(":143:192:", ":143:193:")));
-        Assert.NotNull(data);
-        Assert.Null(ack);
+        Assert.Equal((null, null), (data, ack));
         Feed(Bytes(ZenmeZaTests.Sample.Replace("Begin:Msg:7:1", "Begin:Msg:7:0")));
+        Assert.Null(data);
+        Feed(Bytes(ZenmeZaTests.Sample.Replace("Begin:Msg:7:1", "Begin:Msg:7:0").Replace(":143:192:", ":33:47:")));
         Assert.NotNull(data);
         Assert.Null(ack);
     }
 
     [Fact]
-    public void MalformedFrameRaisesNothing()
+    public void MalformedFrameRaisesNothingAndOnlyItIsRemoved()
     {
-        Feed(Bytes(ZenmeZaTests.Sample.Replace("</sample>", "")));
+        var buffer = Bytes("\n" + ZenmeZaTests.Sample.Replace("</sample>", "") + ZenmeZaTests.Sample);
+        Feed(buffer);
         Assert.Equal((null, null), (data, ack));
+        Assert.Equal(ZenmeZaTests.Sample, Encoding.UTF8.GetString(buffer.ToArray()));
     }
 }

@@ -16,8 +16,8 @@ namespace AlvoVo {
         public LabPort comPort;
 
         /// <summary>
-        /// The sender is the frame as ASCII bytes, so non-ASCII characters become '?'. The args are
-        /// empty.
+        /// The sender is the frame as UTF-8 bytes, raised only when its checksum matches. The args
+        /// are empty.
         /// </summary>
         public event EventHandler LabProtocolData_Received;
         /// <summary>
@@ -35,6 +35,7 @@ namespace AlvoVo {
         private List<int> find(string record, string tag) {
             string key = tag.Substring(0, tag.IndexOf("?"));
             int start = record.IndexOf(key);
+            if (start == -1) return new List<int>();
             int last = record.IndexOf(tag.Substring(tag.Length-1, 1), start);
             
             string rec = record.Substring(start, last - start + 1);
@@ -152,46 +153,53 @@ namespace AlvoVo {
                                 string test1 = new string((test.Where(t => !Char.IsDigit(t)).ToArray())).Replace("\r\n", "").Replace("\n", "").Replace("\r", "");
                                 Console.WriteLine("StartPos={0}, EndPos={1}, {2}, [{3}]", start, end, test1, test);
                                 if (test1 == @"<!--:End:Chksum::::-->") {
+                                    string data = record.Substring(start, last - start);
+                                    // The frame's byte offset and byte length in the buffer, taken
+                                    // before any throw below, so that the frame alone is removed
+                                    // even when characters before or in it take several bytes.
+                                    string text = Encoding.UTF8.GetString(reciveBuffer.ToArray());
+                                    start = Encoding.UTF8.GetByteCount(text.Substring(0, text.IndexOf(data)));
+                                    last = Encoding.UTF8.GetByteCount(data);
+                                    Console.WriteLine("{0}.prepare.show: {1}, {2}, {3}, {4} ", this.GetType(), start, last, reciveBuffer.Count, reciveBuffer.ToArray().ElementAt(start));
                                     try {
                                         XmlDocument xmlData = new XmlDocument();
                                         // With no resolver, LoadXml fetches no external DTDs or
                                         // entities.
                                         xmlData.XmlResolver = null;
-                                        string data = record.Substring(start, last - start);
                                         // A frame that is not well-formed XML throws here and is
                                         // only logged, with no event and no acknowledgement.
                                         xmlData.LoadXml(data);
 
-                                        if (LabProtocolData_Received != null) {
-                                            Console.WriteLine("{0}.SEND data event", this.GetType());
-                                            LabProtocolData_Received(Encoding.ASCII.GetBytes(data), new EventArgs());
-                                        } else {
-                                            Console.WriteLine("{0}, LabProtocolData_Received is null", this.GetType());
-                                        }
-
-                                        // Only a Begin:Msg marker whose second number is 1 asks
-                                        // for an acknowledgement. If find returns an empty list,
-                                        // this index throws into the catch below.
-                                        if (msgid[1] == 1) {
-                                            List<int> checkSums = new List<int>();
-                                            string[] checkSumArray = Regex.Split(test, @"\D+");
-                                            foreach (String str in checkSumArray) {
-                                                if (!String.IsNullOrEmpty(str)) {
-                                                    checkSums.Add(int.Parse(str));
-                                                }
+                                        List<int> checkSums = new List<int>();
+                                        string[] checkSumArray = Regex.Split(test, @"\D+");
+                                        foreach (String str in checkSumArray) {
+                                            if (!String.IsNullOrEmpty(str)) {
+                                                checkSums.Add(int.Parse(str));
                                             }
-                                            // Field 0, the "1" of "Chksum:1", is replaced by the
-                                            // End:Msg id. Fields 1 and 2 are the sender's checksum
-                                            // bytes.
-                                            checkSums[0] = getMsgId(record);
+                                        }
+                                        // Fields 1 and 2 are the sender's checksum bytes.
+                                        byte oldChecksum1 = (byte)checkSums[1];
+                                        byte oldChecksum2 = (byte)checkSums[2];
+                                        byte newChecksum1, newChecksum2;
+                                        CalcCheckSum(data, out newChecksum1, out newChecksum2);
+                                        Console.WriteLine("{0}.checksum: {1}, {2} = calc {3}, {4}", this.GetType(), oldChecksum1, oldChecksum2, newChecksum1, newChecksum2);
+                                        // When the checksums differ, the frame is neither handed on
+                                        // nor acknowledged.
+                                        if (oldChecksum1 == newChecksum1 && oldChecksum2 == newChecksum2) {
+                                            if (LabProtocolData_Received != null) {
+                                                Console.WriteLine("{0}.SEND data event", this.GetType());
+                                                LabProtocolData_Received(Encoding.UTF8.GetBytes(data), new EventArgs());
+                                            } else {
+                                                Console.WriteLine("{0}, LabProtocolData_Received is null", this.GetType());
+                                            }
 
-                                            byte oldChecksum1 = (byte)checkSums[1];
-                                            byte oldChecksum2 = (byte)checkSums[2];
-                                            byte newChecksum1, newChecksum2;
-                                            CalcCheckSum(data, out newChecksum1, out newChecksum2);
-                                            Console.WriteLine("{0}.checksum: {1}, {2} = calc {3}, {4}", this.GetType(), oldChecksum1, oldChecksum2, newChecksum1, newChecksum2);
-                                            // When the checksums differ, nothing is sent back.
-                                            if (oldChecksum1 == newChecksum1 && oldChecksum2 == newChecksum2) {
+                                            // Only a Begin:Msg marker whose second number is 1 asks
+                                            // for an acknowledgement. If find returns an empty list,
+                                            // this index throws into the catch below.
+                                            if (msgid[1] == 1) {
+                                                // Field 0, the "1" of "Chksum:1", is replaced by the
+                                                // End:Msg id.
+                                                checkSums[0] = getMsgId(record);
                                                 byte cs1, cs2;
                                                 string rcvStatus = "0";
                                                 // The 98:99 values lie after the summed text, so
@@ -214,12 +222,6 @@ namespace AlvoVo {
                                                 }
                                             }
                                         }
-                                        // This is a char index into the decoded text, but below it
-                                        // is used as a byte offset. The two agree only while
-                                        // everything before the frame is single-byte.
-                                        start = Encoding.UTF8.GetString(reciveBuffer.ToArray()).IndexOf(data);
-                                        last = data.Length;
-                                        Console.WriteLine("{0}.prepare.show: {1}, {2}, {3}, {4} ", this.GetType(), start, last, reciveBuffer.Count, reciveBuffer.ToArray().ElementAt(start));
                                     }
                                     catch (Exception ex) {
                                         Console.WriteLine("XML error: {0}", ex.Message);
@@ -238,11 +240,11 @@ namespace AlvoVo {
                                         }
                                     }
                                     Console.WriteLine("{0}.Remove.show: {1}, {2}, {3} ", this.GetType(), start, last, reciveBuffer.Count);
-                                    // Keeps the removed range inside the buffer. When this clamp
-                                    // applies, the last byte of the buffer stays.
+                                    // Keeps the removed range inside the buffer; a frame that
+                                    // ends the buffer is removed up to its last byte.
                                     if (start + last >= reciveBuffer.Count) {
                                         Console.WriteLine("{0}.Removedump:[{1}]", this.GetType(), Encoding.UTF8.GetString(reciveBuffer.ToArray()));
-                                        last = reciveBuffer.Count - (start + 1);
+                                        last = reciveBuffer.Count - start;
                                     }
                                     Console.WriteLine("{0}.Remove:({1})", this.GetType(), Encoding.UTF8.GetString(reciveBuffer.ToArray(), start, last));
                                     reciveBuffer.RemoveRange(start, last);
