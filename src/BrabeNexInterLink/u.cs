@@ -138,12 +138,11 @@ namespace BrabeNexInterLink
 
                     port.Read(buffer, 0, bytes);
 
-                    // The whole chunk is added before the scan. Bytes after an ETX in the same
-                    // chunk are therefore already part of the frame being cut.
-                    _reciveBuffer.AddRange(buffer);
-
+                    // Each byte is added as it is scanned, so a frame is cut at its own ETX and
+                    // the bytes after it in the same chunk start the next frame.
                     foreach (var _byte in buffer)
                     {
+                        _reciveBuffer.Add(_byte);
                         switch (_byte)
                         {
                             case 0x02:
