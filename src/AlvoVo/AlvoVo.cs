@@ -545,8 +545,8 @@ namespace AlvoVo
         /// <summary>
         /// Closes and disposes the current port, resets the hardware port, then builds a new
         /// LabPort. InitPort is called only for a system port name equal, ignoring case, to the
-        /// configured address. The result is true whenever no exception escapes, even if nothing
-        /// matched.
+        /// port part of the configured address (before the colon). The result is true whenever no
+        /// exception escapes, even if nothing matched.
         /// </summary>
         public bool ReConnect()
         {
@@ -566,12 +566,13 @@ namespace AlvoVo
                 }
                 DirectLab.Dispose();
                 NordeTra.LABProvider xp = (NordeTra.LABProvider)this.DataObject;
-                TryReset(xp.LabEqAddress);
+                string name = xp.LabEqAddress.Split(new char[] { ':' })[0];
+                TryReset(name);
                 DirectLab = new LabPort();
                 foreach (string portName in DirectLab.getPorts())
                 {
                     Console.WriteLine("Reconnect: comport exist: {0}", portName);
-                    if (xp.LabEqAddress.ToLower().Equals(portName.ToLower()))
+                    if (name.ToLower().Equals(portName.ToLower()))
                     {
                         // Runs the Windows mode command with the configured address before the
                         // port is reopened.

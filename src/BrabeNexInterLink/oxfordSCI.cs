@@ -544,8 +544,8 @@ namespace BrabeNexInterLink
 
         /// <summary>
         /// Closes and discards the current port, resets the line, and creates a fresh port.
-        /// InitPort runs only if the configured address equals an existing port name, ignoring
-        /// case.
+        /// InitPort runs only if the port part of the configured address (before the colon) equals
+        /// an existing port name, ignoring case.
         /// </summary>
         public bool ReConnect()
         {
@@ -569,8 +569,9 @@ namespace BrabeNexInterLink
 
                 //Object type of var lblProvider is ILABProvider
                 LABProvider lp = (LABProvider)DataObject;
+                string name = lp.LabEqAddress.Split(':')[0];
 
-                TryReset(lp.LabEqAddress);
+                TryReset(name);
 
 
                 DirectLab = new LabSerialPort();
@@ -579,7 +580,7 @@ namespace BrabeNexInterLink
                 {
                     Console.WriteLine("Reconnect: comport exist: {0}", portname);
 
-                    if (lp.LabEqAddress.ToLower().Equals(portname.ToLower()))
+                    if (name.ToLower().Equals(portname.ToLower()))
                     {
                         ExecuteCommandSync("Mode " + lp.LabEqAddress);
 
