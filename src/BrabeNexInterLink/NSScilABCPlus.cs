@@ -415,9 +415,10 @@ namespace BrabeNexInterLink
         //----------------------- Stop --------------
         public bool Stop()
         {
-            // Stop halts only the host. The alive timer and the server thread are not touched
-            // here.
+            // Stop halts the host and the alive timer; Start makes a new timer. The server thread is
+            // not touched here.
             host.Stop();
+            stateTimer.Dispose();
             return true;
         }
         //---------------------------- DefaultPortInfo ----------

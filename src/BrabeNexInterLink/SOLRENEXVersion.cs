@@ -145,7 +145,7 @@ namespace BrabeNexInterLink
         }
 
         /// <summary>
-        /// Always returns true; failures during setup are only written to the console.
+        /// Returns false when setup throws; the failure is written to the console.
         /// </summary>
         private bool Install(Assembly asm)
         {
@@ -173,6 +173,7 @@ namespace BrabeNexInterLink
             catch (Exception ex)
             {
                 Console.WriteLine("Error: {0}, {1}", this.GetType(), ex.Message);
+                return false;
             }
 
             return true;
