@@ -53,7 +53,7 @@ public class IdexxTests
     // A work request as the service hands it to the plug-in (DataContract XML of the cloud's Messages).
     static byte[] Host(string req) => Encoding.UTF8.GetBytes(
         "<Messages xmlns=\"http://tempuri.org/WSLabLink/WSGarveRel\"><ID>6f1c2a8e-0000-0000-0000-000000000001</ID><requisition_id>" + req + "</requisition_id>"
-        + "<doctor><first_name>Karen</first_name><last_name>Blixen</last_name></doctor><client><client_id>C-9</client_id><first_name>Niels</first_name><last_name>Bohr</last_name></client>"
+        + "<doctor><first_name>Karen</first_name><last_name>Blixen</last_name></doctor><client><client_id>C-9</client_id><first_name>Bo</first_name><last_name>Bohr</last_name></client>"
         + "<patientinfo><patientid>P-3</patientid><patientname>Fido</patientname><datetime>2019-04-01</datetime><weight>12.5</weight></patientinfo>"
         + "<Equipments><Equipment><gender>MALE_NEUTERED</gender><species>canine</species><breed>Beagle</breed>"
         + "<services><Service><service_cd>ALB</service_cd></Service><Service><service_cd>CREA</service_cd></Service></services></Equipment></Equipments></Messages>");
@@ -68,7 +68,7 @@ public class IdexxTests
         Assert.Equal(Sent.Last().MessageId.ToString(), V(d, "/message/@message_id"));
         Assert.Equal(Win.Value.ThisID, V(d, "//from_application_id"));
         Assert.Equal("RQ-77", Sent.Last().RequisitionNumber);
-        Assert.Equal("RQ-77,KarenBlixen,C-9NielsBohr", V(d, "//requisition_number|//doctor|//client"));
+        Assert.Equal("RQ-77,KarenBlixen,C-9,Bo,Bohr", V(d, "//requisition_number|//doctor|//client/*"));
         Assert.Equal("P-3,Fido,canine,Beagle,MALE_NEUTERED,2019-04-01,12.5", V(d, "//patient/*"));
         Assert.Equal("ALB,CREA", V(d, "//service_cd"));
     }

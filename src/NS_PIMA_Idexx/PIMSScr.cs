@@ -1134,7 +1134,7 @@ namespace NS_PIMA_Idexx
                     {
                         Console.WriteLine("DEBUG=[{0}], [{1}]",blMapping.tbClientName_Text, valueto[0]);
                         r["first_name"] = valueto[0];
-                        r["last_name"] = blMapping.tbClientName_Text.Replace(valueto[0], "").Trim();
+                        r["last_name"] = blMapping.tbClientName_Text.Trim().Substring(valueto[0].Length).Trim();
                     }
                 }
             }
