@@ -71,6 +71,11 @@ public class IdexxTests
         Assert.Equal("RQ-77,KarenBlixen,C-9,Bo,Bohr", V(d, "//requisition_number|//doctor|//client/*"));
         Assert.Equal("P-3,Fido,canine,Beagle,MALE_NEUTERED,2019-04-01,12.5", V(d, "//patient/*"));
         Assert.Equal("ALB,CREA", V(d, "//service_cd"));
+        // A request that cannot be mapped (its patient has no weight) is not sent, and the caller is told so.
+        int sent = Sent.Count;
+        ret = Win.Value.SendMessageToEQ("WR", Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(Host("RQ-78")).Replace("<weight>12.5</weight>", "")));
+        Assert.Equal("<Return><Status>Error</Status></Return>", Encoding.ASCII.GetString(ret));
+        Assert.Equal(sent, Sent.Count);
     }
 
     [Fact]

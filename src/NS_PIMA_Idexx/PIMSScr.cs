@@ -1377,6 +1377,7 @@ namespace NS_PIMA_Idexx
             catch (Exception ex)
             {
                 Console.WriteLine("err.SENDData Idexx: {0}", ex.ToString());
+                return Encoding.ASCII.GetBytes($"<Return><Status>Error</Status></Return>");
             }
             return Encoding.ASCII.GetBytes($"<Return><Status>OK</Status></Return>");
         }
