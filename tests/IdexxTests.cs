@@ -107,6 +107,31 @@ public class IdexxTests
         Assert.Equal("Delete," + Ivls + ",RQ-D", V(Last(), "/message/@message_sub_type|//to_application_id|//requisition_number"));
     }
 
+    // The connect and light timers run on pool threads: the status light is set on the window's thread.
+    [Fact]
+    public void TimersSetStatusLightOnWindowThread()
+    {
+        bool check = Control.CheckForIllegalCrossThreadCalls;
+        using (PIMSScr f = new PIMSScr(Ivls))
+        {
+            f.Show();
+            int status = -1;
+            f.OnStatusChange += (s, e) => status = (int)s;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            Exception error = null;
+            var timers = new System.Threading.Thread(() =>
+            {
+                try { foreach (string m in new[] { "connectTimer_Elapsed", "lightTimer_Elapsed" }) typeof(PIMSScr).GetMethod(m, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, null }); }
+                catch (TargetInvocationException e) { error = e.InnerException; }
+            });
+            timers.Start();
+            while (!timers.Join(10)) Application.DoEvents();
+            Control.CheckForIllegalCrossThreadCalls = check;
+            Assert.Null(error);
+            Assert.Equal(2, status);
+        }
+    }
+
     [Fact]
     public void AckOfReceivedMessage()
     {

@@ -218,7 +218,18 @@ namespace NS_PIMA_Idexx
 
         private void lightTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            pbStatus.Image = AppImage[AppStatus];
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(
+                   delegate ()
+                   {
+                       pbStatus.Image = AppImage[AppStatus];
+                   }));
+            }
+            else
+            {
+                pbStatus.Image = AppImage[AppStatus];
+            }
             lightTimer.Enabled = false;
         }
         public void CloseNow()
@@ -235,7 +246,6 @@ namespace NS_PIMA_Idexx
         private void connectTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             bool b = false;
-            pbStatus.Image = AppImage[1]; // will not sat off
             AppStatus = 1;
             lightTimer.Enabled = true;
             if (this.InvokeRequired)
@@ -243,7 +253,12 @@ namespace NS_PIMA_Idexx
                 this.Invoke(new MethodInvoker(
                    delegate ()
                    {
+                       pbStatus.Image = AppImage[1]; // will not sat off
                    }));
+            }
+            else
+            {
+                pbStatus.Image = AppImage[1];
             }
             string _x = "N/A";
             string upMsg = "Not found";
