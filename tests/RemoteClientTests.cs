@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using NordeTra;
 using RALNOVOBase.Xml;
 using TQANETRemotableClient;
@@ -34,6 +39,18 @@ public class RemoteClientTests
                 Assert.Equal("id:hello", form.GetCommand("id:hello"));
                 Assert.Empty(form.SendToChannelAndDo("id", "XML"));
                 form.CloseChannel();
+                // Open/Send/Close: a click whose call fails leaves no channel registered, so the next click reaches the service.
+                var said = new List<string>();
+                var answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+                answer.Tick += (s, e) => { foreach (Form o in Application.OpenForms.Cast<Form>().Where(o => o.GetType().Name == "MessageBoxForm").ToList())
+                    { said.Add((string)o.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o)); o.Close(); } };
+                foreach (int port in new[] { 1, ipc })
+                {
+                    typeof(RemoteForm).GetField("IPCPort", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, port);
+                    typeof(RemoteForm).GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+                answer.Stop();
+                Assert.Equal(new[] { "Connection refused" }, said);
             }
             finally
             {

@@ -444,7 +444,7 @@ namespace TQANETRemotableClient
         private void button1_Click(object sender, EventArgs e)
         {
             // Uses its own local channel, independent of _chan, and unregisters it before
-            // returning; an exception after registration leaves it registered.
+            // returning, also when a call fails.
             TcpChannel chan = new TcpChannel();
             try
             {
@@ -468,13 +468,16 @@ namespace TQANETRemotableClient
                 // reopened.
                 remoteObject = null;
 
-                ChannelServices.UnregisterChannel(chan);
-
                 Console.WriteLine("CLOSE");
             }
             catch (System.Exception se)
             {
                 MessageBox.Show(se.Message, "Warning");
+            }
+            finally
+            {
+                if (Array.IndexOf(ChannelServices.RegisteredChannels, chan) >= 0)
+                    ChannelServices.UnregisterChannel(chan);
             }
         }
 
