@@ -503,6 +503,7 @@ namespace TQANETRemotableClient
                     // and the next tick retries.
                     ChannelServices.UnregisterChannel(_chan);
                     remoteObject = null;
+                    opentime.Stop();
                     Console.WriteLine("Close channel");
                 }
             }
