@@ -206,7 +206,23 @@ namespace IDEXXClientLib
 			m_ConnectionPointContainer = (IConnectionPointContainer) container;
 		}
 
+		~_DIDEXXClientEvents_EventProvider() {
+			try {
+				Dispose();
+			} catch(Exception) {
+			}
+		}
+
 		public void Dispose() {
+			lock(this) {
+				if(m_ConnectionPoint != null) {
+					foreach(_DIDEXXClientEvents_SinkHelper helper in m_aEventSinkHelpers)
+						m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			GC.SuppressFinalize(this);
 		}
 	}
