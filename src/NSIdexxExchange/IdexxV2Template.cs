@@ -14,23 +14,29 @@ namespace NSIdexxExchange
         {
             // A missing resource gives a null stream, and the StreamReader constructor then
             // throws.
-            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.census_notice.xml"));
-            string x = tmp.ReadToEnd();
-            return x;
+            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.census_notice.xml")))
+            {
+                string x = tmp.ReadToEnd();
+                return x;
+            }
         }
 
         public string TCreateWorkRequest()
         {
-            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.create_work_request.xml"));
-            string x = tmp.ReadToEnd();
-            return x;
+            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.create_work_request.xml")))
+            {
+                string x = tmp.ReadToEnd();
+                return x;
+            }
         }
 
         public string TDeleteWorkRequest()
         {
-            StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.delete_work_request.xml"));
-            string x = tmp.ReadToEnd();
-            return x;
+            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.delete_work_request.xml")))
+            {
+                string x = tmp.ReadToEnd();
+                return x;
+            }
         }
 
         /// <summary>
@@ -42,12 +48,12 @@ namespace NSIdexxExchange
             string[] files = { "acknowledgement_20.dtd", "census_20.dtd", "work_request_20.dtd", "result_20.dtd" };
             foreach (string s in files)
             {
-                StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(String.Format("NSIdexxExchange.{0}", s)));
-                string x = tmp.ReadToEnd();
                 if (!File.Exists(path + "\\" + s))
                 {
+                    using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(String.Format("NSIdexxExchange.{0}", s))))
                     using (StreamWriter sw = new StreamWriter(path + "\\" + s))
                     {
+                        string x = tmp.ReadToEnd();
                         sw.Write(x);
                     }
                 }
