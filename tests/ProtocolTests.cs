@@ -98,6 +98,23 @@ public class ProtocolTests
     }
 
     [Fact]
+    public void CorruptedFrameIsNakedAndItsResendKeepsTheContinuation()
+    {
+        var p = Pair();
+        var data = Host(p[1]);
+        Assert.Equal('\x06', Ask(p[0], new byte[] { 5 }));
+        Assert.Equal('\x06', Ask(p[0], Frame(1, "R|1|^^^GLU|5", true)));
+        var good = Frame(2, ".4|mmol/");
+        var bad = (byte[])good.Clone();
+        bad[3] = (byte)'9'; // ".9|mmol/" with the checksum of ".4|mmol/"
+        Assert.Equal('\x15', Ask(p[0], bad));
+        Assert.Equal('\x06', Ask(p[0], good));
+        p[0].Send(new byte[] { 4 });
+        Assert.True(data.Wait(5000));
+        Assert.Equal("<35039F>R|1|^^^GLU|5</35039F>" + NL + "<35039F>C|1|REM1|.4|mmol/</35039F>" + NL, data.Result);
+    }
+
+    [Fact]
     public void InstrumentSideFramesDataInThreesNumberedPastSeven()
     {
         var p = Pair();

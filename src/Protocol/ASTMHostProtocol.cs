@@ -96,6 +96,9 @@ namespace Protocol
             bool recieved = false;
            
             ASTMDataFrame dataFrame = null;
+            // ConstructDataFrame changes blockMode for the frame it returns; a rejected frame puts
+            // it back.
+            int blockModeBefore = blockMode;
             List<byte> dataFrameAsBytes = new List<byte>();
             dataFrameAsBytes.AddRange(this.Config.STX);
 
@@ -137,11 +140,9 @@ namespace Protocol
             {  
                 bool isCheckSumCorrect = false;
                 
-                // The sum covers frame number, data, CR and ETX, taken modulo 256. Example: frame
-                // 1 with data "A" gives 0x31+0x41+0x0D+0x03 = 0x82.
-                string data = dataFrame.FrameNumber + dataFrame.Data + Config.CRToString + Config.ETXToString;
-                
-                byte[] bytes = Encoding.ASCII.GetBytes(data);
+                // The sum covers the received frame number, data and CR ETX or ETB, taken modulo
+                // 256. Example: frame 1 with data "A" gives 0x31+0x41+0x0D+0x03 = 0x82.
+                byte[] bytes = dataFrameAsBytes.Skip(1).Take(dataFrameAsBytes.Count - 5).ToArray();
                 
                 int chkSum = 0;
                 
@@ -155,15 +156,13 @@ namespace Protocol
                     isCheckSumCorrect = true;
                 }
 
-                // Splits the stored value back into its two received characters for the log line.
-                int converted = dataFrame.Checksum / 256;
-                int inverted = dataFrame.Checksum - (converted * 256);
-                Console.WriteLine("k={0}=={1}{2}", (chkSum % 256).ToString("X"), Convert.ToChar(converted), Convert.ToChar(inverted));
+                Console.WriteLine("k={0}=={1}", (chkSum % 256).ToString("X"), dataFrame.Checksum.ToString("X"));
                 
-                // An out-of-sequence frame gets NAK and is not stored, so a resend with the
-                // expected number can still be accepted.
-                if (dataFrame == null || dataFrame.FrameNumber != _ackFrameNumber)
+                // An out-of-sequence frame or a wrong checksum gets NAK and is not stored, so a
+                // resend with the expected number can still be accepted.
+                if (dataFrame == null || dataFrame.FrameNumber != _ackFrameNumber || !isCheckSumCorrect)
                 {
+                    blockMode = blockModeBefore;
                     _socket.Send(this.Config.NAK);
 
                     //notify host
@@ -269,8 +268,9 @@ namespace Protocol
             byte highCheckBit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 4);
             byte lowCheckBit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 3);
 
-            // Example: the bytes '8' and '2' (0x38, 0x32) give 0x38*256+0x32 = 14386.
-            int checksum = (highCheckBit * 256) + lowCheckBit;//Checksum algortitm stuff
+            // Two hex digits: the characters '8' and '2' give 0x82. Anything else gives -1, which
+            // matches no sum.
+            int checksum = Uri.IsHexDigit((char)highCheckBit) && Uri.IsHexDigit((char)lowCheckBit) ? Uri.FromHex((char)highCheckBit) * 16 + Uri.FromHex((char)lowCheckBit) : -1;
 
 
             int length = (Config.CRToString + Config.LFToString).Length;

@@ -59,13 +59,13 @@ namespace Protocol
                     break;
             }
 
-            // Numbers are written as decimal text. Example: frame 1, data "ABC" and checksum 130
-            // give STX "1ABC" CR ETX "130" CR LF.
+            // The frame number is written as decimal text, the checksum as two hex digits. Example:
+            // frame 1, data "ABC" and checksum 0x17 give STX "1ABC" CR ETX "17" CR LF.
             packetString += DataFrame.FrameNumber;
             packetString += DataFrame.Data;
             packetString += this.ASTMConfig.CRToString;
             packetString += this.ASTMConfig.ETXToString;
-            packetString += DataFrame.Checksum;
+            packetString += DataFrame.Checksum.ToString("X2");
             packetString += this.ASTMConfig.CRToString;
             packetString += this.ASTMConfig.LFToString;
                                   

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 
@@ -154,7 +155,8 @@ namespace Protocol
 
                     dataFrame.FrameNumber = frameNumberGenerator.GetFrameNumber();
                     dataFrame.Data = currentFrame;
-                    dataFrame.Checksum = -1;
+                    // Sum of frame number, data, CR and ETX modulo 256, as the host checks it.
+                    dataFrame.Checksum = Encoding.ASCII.GetBytes(dataFrame.FrameNumber + currentFrame + Config.CRToString + Config.ETXToString).Sum(b => b) % 256;
 
 
                     ASTMInstrumentPacket packet = new ASTMInstrumentPacket();
