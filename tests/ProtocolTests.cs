@@ -115,6 +115,35 @@ public class ProtocolTests
     }
 
     [Fact]
+    public void HostDropsAStrayByteAndClosesAConnectionThePeerDropped()
+    {
+        var p = Pair();
+        var closed = new ManualResetEventSlim();
+        var h = new ClientHandler(new ClientData(p[1]));
+        h.OnClientNotification += (o, e) => { if (((ClientNotificationEventArgs)e).Notification == ClientNotification.DISCONNECTED) closed.Set(); };
+        h.Connect();
+        p[0].ReceiveTimeout = 5000;
+        p[0].Send(new byte[] { 10 });
+        Assert.Equal('\x06', Ask(p[0], new byte[] { 5 }));
+        p[0].Close();
+        Assert.True(closed.Wait(5000));
+    }
+
+    [Fact]
+    public void InstrumentSideDropsAStrayByteAndThrowsWhenTheHostCloses()
+    {
+        var p = Pair();
+        var send = Task.Run(() => new ASTMInstrumentProtocol(p[0]).Send("AB"));
+        var b = new byte[1];
+        p[1].ReceiveTimeout = 5000;
+        p[1].Receive(b);
+        p[1].Send(new byte[] { 10, 6 }); // a stray LF, then ACK to the ENQ
+        do p[1].Receive(b); while (b[0] != 10); // the whole first frame
+        p[1].Close();
+        Assert.Throws<AggregateException>(() => send.Wait(5000));
+    }
+
+    [Fact]
     public void InstrumentSideFramesDataInThreesNumberedPastSeven()
     {
         var p = Pair();

@@ -216,7 +216,7 @@ namespace Protocol
 
         /// <summary>
         /// Reads bytes one at a time and dispatches on ENQ, STX and EOT until RespondEOT stops the
-        /// loop.
+        /// loop; throws a SocketException when the peer closes.
         /// </summary>
         public void Run()
         {
@@ -240,6 +240,11 @@ namespace Protocol
                 {
                     message = "";
                     RespondEOT();
+                }
+                else
+                {
+                    // Any other byte outside a frame is dropped.
+                    message = "";
                 }
             }
         }

@@ -73,8 +73,8 @@ namespace Protocol
         }
 
         /// <summary>
-        /// Blocks until ACK or NAK arrives, building the message byte by byte as the host's Run
-        /// does.
+        /// Blocks until ACK or NAK arrives, reading byte by byte as the host's Run does; throws a
+        /// SocketException when the host closes.
         /// </summary>
         private HostPacketType Receive()
         {
@@ -92,6 +92,11 @@ namespace Protocol
                 else if (message == this.Config.NAKToString)
                 {
                     return HostPacketType.NAK;
+                }
+                else
+                {
+                    // Any other byte is dropped.
+                    message = "";
                 }
             }
         }

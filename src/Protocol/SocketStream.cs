@@ -10,13 +10,15 @@ namespace Protocol
             _socket = socket;
         }
         /// <summary>
-        /// Blocks until one byte arrives; if Receive returns 0 because the peer closed, the fresh
-        /// buffer still holds 0 and that is returned.
+        /// Blocks until one byte arrives; throws a SocketException when the peer has closed.
         /// </summary>
         public byte NextByte()
         {
             byte[] buffer = new byte[1];
-            _socket.Receive(buffer, 0, buffer.Length, SocketFlags.None);
+            if (_socket.Receive(buffer, 0, buffer.Length, SocketFlags.None) == 0)
+            {
+                throw new SocketException((int)SocketError.ConnectionReset);
+            }
             byte result = buffer[0];
             return result;
         }
