@@ -157,7 +157,7 @@ public class ProtocolTests
     }
 
     [Fact]
-    public void InstrumentSideGivesUpAfterSixNaksWithoutEot()
+    public void InstrumentSideGivesUpAfterSixNaksWithEotAndThrows()
     {
         var p = Pair();
         var send = Task.Run(() => new ASTMInstrumentProtocol(p[0]).Send("AB"));
@@ -173,6 +173,7 @@ public class ProtocolTests
             }
         }
         Assert.Equal(6, frames);
-        Assert.Equal(0, eot);
+        Assert.Equal(1, eot);
+        Assert.True(send.IsFaulted);
     }
 }

@@ -59,11 +59,12 @@ namespace Protocol
             {
                 bool isSuccess = SendSTX(data);
 
-                if (isSuccess)
+                // EOT ends the session either way; a frame that failed six tries ends the call
+                // with an exception.
+                _socket.Send(this.Config.EOT);
+                if (!isSuccess)
                 {
-                    // EOT is sent only when every frame was acknowledged; otherwise the method
-                    // returns without it.
-                    _socket.Send(this.Config.EOT);
+                    throw new Exception("Send.Host did not return ACK on a frame after six tries");
                 }
             }
             else
