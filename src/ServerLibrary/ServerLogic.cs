@@ -76,8 +76,8 @@ namespace ServerLibrary
                 TcpClient client = new TcpClient(this._ip, this._port);
                 NetworkStream ns = client.GetStream();
                 ns.Flush();
-                // Shut down each open client socket
-                foreach (ClientHandler ch in _clients)
+                // Shut down each open client socket; a copy, as Start may still add the dummy
+                foreach (ClientHandler ch in _clients.ToArray())
                 {
                     Console.WriteLine("Now ends ClientHandler, {0}, {1}", this.GetType(), "");
                     try
@@ -89,6 +89,7 @@ namespace ServerLibrary
                         Console.WriteLine("{0}, Stop ClientHandler error: {1}", this.GetType(), e.ToString());
                     }
                 }
+                client.Close();
             }
             catch (Exception e)
             {
