@@ -115,7 +115,7 @@ public class ProtocolTests
     }
 
     [Fact]
-    public void HostDropsAStrayByteAndClosesAConnectionThePeerDropped()
+    public void HostDropsStrayBytesAndClosesAConnectionThePeerDropped()
     {
         var p = Pair();
         var closed = new ManualResetEventSlim();
@@ -123,7 +123,7 @@ public class ProtocolTests
         h.OnClientNotification += (o, e) => { if (((ClientNotificationEventArgs)e).Notification == ClientNotification.DISCONNECTED) closed.Set(); };
         h.Connect();
         p[0].ReceiveTimeout = 5000;
-        p[0].Send(new byte[] { 10 });
+        p[0].Send(new byte[] { 4, 10 }); // EOT before any ENQ, a stray LF
         Assert.Equal('\x06', Ask(p[0], new byte[] { 5 }));
         p[0].Close();
         Assert.True(closed.Wait(5000));

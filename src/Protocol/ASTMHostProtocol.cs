@@ -236,14 +236,14 @@ namespace Protocol
                     message = "";
                     RespondSTX();
                 }
-                else if (message == this.Config.EOTToString)
+                else if (message == this.Config.EOTToString && _dataFrames != null)
                 {
                     message = "";
                     RespondEOT();
                 }
                 else
                 {
-                    // Any other byte outside a frame is dropped.
+                    // Any other byte outside a frame, and EOT outside a transmission, is dropped.
                     message = "";
                 }
             }
