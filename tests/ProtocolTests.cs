@@ -127,6 +127,17 @@ public class ProtocolTests
         Assert.Equal('\x06', Ask(p[0], new byte[] { 5 }));
         p[0].Close();
         Assert.True(closed.Wait(5000));
+
+        // A connection closed from outside, as ServerLogic.Stop does, is reported once.
+        p = Pair();
+        int reported = 0;
+        h = new ClientHandler(new ClientData(p[1]));
+        h.OnClientNotification += (o, e) => { if (((ClientNotificationEventArgs)e).Notification == ClientNotification.DISCONNECTED) Interlocked.Increment(ref reported); };
+        h.Connect();
+        Assert.Equal('\x06', Ask(p[0], new byte[] { 5 }));
+        h.CloseConnection();
+        Thread.Sleep(300);
+        Assert.Equal(1, reported);
     }
 
     [Fact]

@@ -59,8 +59,8 @@ namespace ServerLibrary
         }
 
         /// <summary>
-        /// The loop runs at most once in practice: both the success and socket-error paths call
-        /// CloseConnection, which clears _isRunning.
+        /// The loop runs at most once in practice: the success path calls CloseConnection, which
+        /// clears _isRunning, and so does the socket-error path unless CloseConnection already ran.
         /// </summary>
         public void Run()
         {
@@ -79,7 +79,12 @@ namespace ServerLibrary
                 }
                 catch (SocketException se)
                 {
-                    CloseConnection();
+                    // A connection that Stop already closed is not closed and reported again.
+                    if (this._isRunning) CloseConnection();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Stop closed the socket between two reads; the loop ends as _isRunning is false.
                 }
             }
         }
