@@ -185,9 +185,7 @@ namespace TelreLix
 
         private void readData(object sender, EventArgs e)
         {
-            int currpoint;
             txtBarcode.AppendText(RxString);
-            currpoint = txtBarcode.Text.Length;
             
         }
 
