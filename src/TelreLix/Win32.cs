@@ -23,7 +23,7 @@ namespace TelreLix
         }
 
         [DllImport("user32.dll", EntryPoint = "RegisterDeviceNotification", SetLastError = true)]
-        static extern IntPtr RegisterDeviceNotificationW(IntPtr hRecipient, IntPtr NotificationFilter, int Flags);
+        static extern IntPtr NativeRegisterDeviceNotification(IntPtr hRecipient, IntPtr NotificationFilter, int Flags);
 
         /// <summary>
         /// Returns IntPtr.Zero on failure, also where user32 has no such function (not Windows),
@@ -31,7 +31,7 @@ namespace TelreLix
         /// </summary>
         public static IntPtr RegisterDeviceNotification(IntPtr hRecipient, IntPtr NotificationFilter, int Flags)
         {
-            try { return RegisterDeviceNotificationW(hRecipient, NotificationFilter, Flags); }
+            try { return NativeRegisterDeviceNotification(hRecipient, NotificationFilter, Flags); }
             catch (EntryPointNotFoundException) { return IntPtr.Zero; }
             catch (DllNotFoundException) { return IntPtr.Zero; }
         }
