@@ -5,7 +5,7 @@ using System.Text;
 
 namespace IPConnectClient
 {
-    class Crypto_tut
+    class RijndaelExample
     {
         private static void test()
         {
