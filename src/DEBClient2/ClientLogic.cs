@@ -105,7 +105,7 @@ namespace DEBClient2
             sh.AddEntry(_eventBus.Subscription, t);
             Console.WriteLine("Do default: {0}", t);
         }
-        public void okok()
+        public void TerminalEvents()
         {
             DEBCommon2.SubscriptionHandler sh = new DEBCommon2.SubscriptionHandler();
             _eventBus.Subscription = new Subscription();
@@ -180,7 +180,7 @@ namespace DEBClient2
             return _eventBus.GetStatusInfo();
         }
 
-        public void Usbub()
+        public void SafeUnsubscribe()
         {
             try
             {

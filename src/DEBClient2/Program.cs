@@ -71,7 +71,7 @@ namespace DEBClient2
 					CL.CreateProxy();
 					break;
 				case "unsubscribe":
-					CL.Usbub();
+					CL.SafeUnsubscribe();
 					break;
 				case "report":
 					Console.Write("Type >> ");
