@@ -165,7 +165,6 @@ namespace DEBClient2
         {
             if (eventType == null) eventType = "_blank";
             if (data == null) data = "_blank";
-            int len = data.Length;
             _eventBus.ReportEvent(eventType, data);
             return _eventBus.ErrorCode;
         }
