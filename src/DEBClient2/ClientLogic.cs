@@ -96,21 +96,21 @@ namespace DEBClient2
         {
             DEBCommon2.SubscriptionHandler sh = new DEBCommon2.SubscriptionHandler();
             _eventBus.Subscription = new Subscription();
-            string t = string.Format("{0}.{1}.{2}\r\n",FilterCustomer,"*","*");
+            string subscriptionText = string.Format("{0}.{1}.{2}\r\n",FilterCustomer,"*","*");
             if (FilterCustomer.Contains("."))
             {
-                t = string.Format("{0}\r\n", FilterCustomer );
+                subscriptionText = string.Format("{0}\r\n", FilterCustomer );
             }
 
-            sh.AddEntry(_eventBus.Subscription, t);
-            Console.WriteLine("Do default: {0}", t);
+            sh.AddEntry(_eventBus.Subscription, subscriptionText);
+            Console.WriteLine("Do default: {0}", subscriptionText);
         }
         public void TerminalEvents()
         {
             DEBCommon2.SubscriptionHandler sh = new DEBCommon2.SubscriptionHandler();
             _eventBus.Subscription = new Subscription();
-            string t = "cu1.user1.TQATerminal";
-            sh.AddEntry(_eventBus.Subscription, t);
+            string subscriptionText = "cu1.user1.TQATerminal";
+            sh.AddEntry(_eventBus.Subscription, subscriptionText);
 
         }
         public void CreateProxy()
