@@ -10,7 +10,7 @@ namespace DEBClient2
 
 		static void Main(string[] args)
 		{
-			bool exitJop = false;
+			bool exitJob = false;
 			Log.Instance.OnEntryAdded += new LogEntryEventHandler(Instance_OnEntryAdded);
 			ClientLogic CL = new ClientLogic();
 			CL.ReconnectScenario = false;
@@ -19,7 +19,7 @@ namespace DEBClient2
 			CL.SetIPPort("8282");
      
 			CL.SignUpForEvents();
-			while (exitJop == false)
+			while (exitJob == false)
 			{
 				string input;
 				Console.Write("Command >> ");
@@ -152,7 +152,7 @@ namespace DEBClient2
 					}
 					break;
 				case "exit":
-					exitJop = true;
+					exitJob = true;
 					break;
 				}
 			}
