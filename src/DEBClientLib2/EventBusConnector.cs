@@ -329,9 +329,9 @@ namespace DEBClientLib2
                     Console.WriteLine("fix.Communication.err:{0}, {1}", ico.State, GetType());
                 }
             }
-            catch (CommunicationObjectFaultedException xy)
+            catch (CommunicationObjectFaultedException fault)
             {
-                Console.WriteLine("fix.1err:{0}, {1}", xy.Message, GetType());
+                Console.WriteLine("fix.1err:{0}, {1}", fault.Message, GetType());
                 _errorCode += 2;
             }
             catch (Exception ex)
