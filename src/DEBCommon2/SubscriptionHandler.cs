@@ -107,8 +107,8 @@ namespace DEBCommon2 {
             List<string[]> parsedEntries = Parser(subscriptionFormattedString);
 
             // Parser returns null for null input, so this loop would throw on a null string.
-            foreach (string[] entries in parsedEntries) {
-                AddEntry(subscription, entries[0], entries[1], entries[2]);
+            foreach (string[] fields in parsedEntries) {
+                AddEntry(subscription, fields[0], fields[1], fields[2]);
             }
 
             return true;
