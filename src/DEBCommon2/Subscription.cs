@@ -16,7 +16,7 @@ namespace DEBCommon2 {
     public class Subscription {
 
         /// <summary>
-        /// Not read or written by the code shown here. The nested Subscriptions dictionary is what
+        /// Not read or written in this project. The nested Subscriptions dictionary is what
         /// SubscriptionHandler fills and queries.
         /// </summary>
         public string[] CustomersOfInterest { get; set; }
