@@ -18,7 +18,7 @@ namespace Protocol
         private IByteStream _stream = null;
         private bool _isRunning = true;
 
-        private ASTMDataQueue _dateQueue = null;
+        private ASTMDataQueue _dataQueue = null;
         private List<ASTMDataFrame> _dataFrames = null;
 
         private ASTMConfig _config = null;
@@ -39,11 +39,11 @@ namespace Protocol
         {
             get
             {
-                if (_dateQueue == null)
+                if (_dataQueue == null)
                 {
-                    _dateQueue = new ASTMDataQueue();
+                    _dataQueue = new ASTMDataQueue();
                 }
-                return _dateQueue;
+                return _dataQueue;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Protocol
         public void RespondSTX()
         {
             string message = this.Config.STXToString;
-            bool recieved = false;
+            bool received = false;
            
             ASTMDataFrame dataFrame = null;
             // ConstructDataFrame changes blockMode for the frame it returns; a rejected frame puts
@@ -107,7 +107,7 @@ namespace Protocol
 
             // Gives up after two seconds without a complete frame; the time limit is checked only
             // between bytes.
-            while(!recieved == true && sw.ElapsedMilliseconds < 2000)
+            while(!received == true && sw.ElapsedMilliseconds < 2000)
             {
                 byte b = _stream.NextByte();
                 
@@ -127,7 +127,7 @@ namespace Protocol
 
                 if (dataFrame != null)
                 {
-                    recieved = true;
+                    received = true;
                 }
             }
 
