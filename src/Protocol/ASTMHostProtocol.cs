@@ -270,12 +270,12 @@ namespace Protocol
                 return null;
             }
             // The checksum bytes sit just before the trailing CR LF.
-            byte highCheckBit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 4);
-            byte lowCheckBit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 3);
+            byte highCheckDigit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 4);
+            byte lowCheckDigit = dataFrameBytes.ElementAt(dataFrameBytes.Count - 3);
 
             // Two hex digits: the characters '8' and '2' give 0x82. Anything else gives -1, which
             // matches no sum.
-            int checksum = Uri.IsHexDigit((char)highCheckBit) && Uri.IsHexDigit((char)lowCheckBit) ? Uri.FromHex((char)highCheckBit) * 16 + Uri.FromHex((char)lowCheckBit) : -1;
+            int checksum = Uri.IsHexDigit((char)highCheckDigit) && Uri.IsHexDigit((char)lowCheckDigit) ? Uri.FromHex((char)highCheckDigit) * 16 + Uri.FromHex((char)lowCheckDigit) : -1;
 
 
             int length = (Config.CRToString + Config.LFToString).Length;
