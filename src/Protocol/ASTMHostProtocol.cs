@@ -111,7 +111,7 @@ namespace Protocol
             {
                 byte b = _stream.NextByte();
                 
-                if(b == 23)//End of transmission block
+                if(b == this.Config.ETB[0])//End of transmission block
                 {
                    Console.WriteLine("vent. debug");
                 }
