@@ -14,7 +14,7 @@ namespace Protocol
     public class ASTMInstrumentProtocol
     {
         private Socket _socket = null;
-        private SocketStream _scan = null;
+        private SocketStream _stream = null;
 
         private ASTMConfig _config = null;
         public ASTMConfig Config
@@ -39,7 +39,7 @@ namespace Protocol
                     throw new NullReferenceException();
                 }
                 _socket = socket;
-                _scan = new SocketStream(_socket);
+                _stream = new SocketStream(_socket);
             }
             catch
             {
@@ -83,7 +83,7 @@ namespace Protocol
 
             while (true)//Exited by return
             {
-                byte b = _scan.NextByte();
+                byte b = _stream.NextByte();
                 message += Encoding.ASCII.GetString(new byte[] { b })[0];
 
                 if (message == this.Config.ACKToString)
@@ -104,15 +104,15 @@ namespace Protocol
 
         private bool SendSTX(string data)
         {
-            List<ASTMInstrumentPacket> dataFrames = this.ConstructASTMInstrumentPacket(data);
+            List<ASTMInstrumentPacket> packets = this.ConstructASTMInstrumentPacket(data);
 
-            foreach (ASTMInstrumentPacket packet in dataFrames)
+            foreach (ASTMInstrumentPacket packet in packets)
             {
-                bool isPacketSucess = false;
+                bool isPacketSuccess = false;
 
                 int attempts = 0;
                 // Each frame is sent at most six times, and every NAK counts as a failed try.
-                while (isPacketSucess == false && attempts < 6)
+                while (isPacketSuccess == false && attempts < 6)
                 {
                     attempts++;
 
@@ -122,13 +122,13 @@ namespace Protocol
 
                     if (hostPacket == HostPacketType.ACK)
                     {
-                        isPacketSucess = true;
+                        isPacketSuccess = true;
                         attempts = 0;
                         break;
                     }
                 }
                 // A frame that fails all six tries aborts the remaining frames.
-                if (isPacketSucess == false)
+                if (isPacketSuccess == false)
                 {
                     return false;
                 }
