@@ -53,8 +53,7 @@ namespace Protocol
         {
             get
             {
-                string enqAsString = Encoding.ASCII.GetString(ENQTest);
-                return enqAsString;
+                return Encoding.ASCII.GetString(ENQTest);
             }
         }
 
@@ -90,8 +89,7 @@ namespace Protocol
         {
             get
             {
-                string enqAsString = Encoding.ASCII.GetString(ENQ);
-                return enqAsString;
+                return Encoding.ASCII.GetString(ENQ);
             }
         }
 
@@ -118,8 +116,7 @@ namespace Protocol
         {
             get
             {
-                string stxAsString = Encoding.ASCII.GetString(STX);
-                return stxAsString;
+                return Encoding.ASCII.GetString(STX);
             }
         }
 
@@ -146,8 +143,7 @@ namespace Protocol
         {
             get
             {
-                string eotAsString = Encoding.ASCII.GetString(EOT);
-                return eotAsString;
+                return Encoding.ASCII.GetString(EOT);
             }
         }
 
@@ -174,8 +170,7 @@ namespace Protocol
         {
             get
             {
-                string ackAsString = Encoding.ASCII.GetString(ACK);
-                return ackAsString;
+                return Encoding.ASCII.GetString(ACK);
             }
         }
 
@@ -202,8 +197,7 @@ namespace Protocol
         {
             get
             {
-                string nakAsString = Encoding.ASCII.GetString(NAK);
-                return nakAsString;
+                return Encoding.ASCII.GetString(NAK);
             }
         }
 
@@ -231,8 +225,7 @@ namespace Protocol
         {
             get
             {
-                string etxAsString = Encoding.ASCII.GetString(ETX);
-                return etxAsString;
+                return Encoding.ASCII.GetString(ETX);
             }
         }
 
@@ -259,8 +252,7 @@ namespace Protocol
         {
             get
             {
-                string etbAsString = Encoding.ASCII.GetString(ETB);
-                return etbAsString;
+                return Encoding.ASCII.GetString(ETB);
             }
         }
 
@@ -287,8 +279,7 @@ namespace Protocol
         {
             get
             {
-                string crAsString = Encoding.ASCII.GetString(CR);
-                return crAsString;
+                return Encoding.ASCII.GetString(CR);
             }
         }
 
@@ -312,8 +303,7 @@ namespace Protocol
         {
             get
             {
-                string lfAsString = Encoding.ASCII.GetString(LF);
-                return lfAsString;
+                return Encoding.ASCII.GetString(LF);
             }
         }
     }
