@@ -70,9 +70,7 @@ namespace Protocol
             packetString += this.ASTMConfig.LFToString;
                                   
             // Characters outside ASCII become '?' on the wire.
-            byte[] packetBytes = Encoding.ASCII.GetBytes(packetString);
-
-            return packetBytes;
+            return Encoding.ASCII.GetBytes(packetString);
         }
     }
 }

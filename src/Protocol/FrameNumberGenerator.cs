@@ -23,16 +23,14 @@ namespace Protocol
         {
             // Post-increment modulo 8: after Start the calls return 1,2,...,7,0,1. Before Start,
             // -1 % 8 gives -1 once, then 0.
-            int result = _number++ % 8;
-            return result;
+            return _number++ % 8;
         }
         /// <summary>
         /// Maps 7 to 0 and any n from 0 to 6 to n+1, so 3 gives 4 and 7 gives 0.
         /// </summary>
         public static int GetNextFrameNumber(int currentFrameNumber)
         {
-            int result = currentFrameNumber == 7 ? 0 : (currentFrameNumber % 7) + 1;
-            return result;
+            return currentFrameNumber == 7 ? 0 : (currentFrameNumber % 7) + 1;
         }
         #endregion
     }

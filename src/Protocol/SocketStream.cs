@@ -19,8 +19,7 @@ namespace Protocol
             {
                 throw new SocketException((int)SocketError.ConnectionReset);
             }
-            byte result = buffer[0];
-            return result;
+            return buffer[0];
         }
     }
 }
