@@ -152,13 +152,13 @@ namespace HL7ECSLib
         /// </summary>
         public static string parseHL7(string HL7Prefix, string sHL7asXml, string[] fields)
         {
-            var d1 = from fh in fields select
-                                          new h<string, string>(
+            var fieldSpecs = from fh in fields select
+                                          new HL7FieldSpec<string, string>(
                                               fh.Split(';')[0],
                                               fh.Split(';')[1]);
 
             string res = string.Empty;
-            foreach (var f in d1)
+            foreach (var f in fieldSpecs)
             {
                 res += string.Format("<{0}>{1}</{0}>", f.TagName, HL7ToXmlConverter.getValueFromXML(sHL7asXml, HL7Prefix + f.HL7Field));
             }

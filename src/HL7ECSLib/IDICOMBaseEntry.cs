@@ -28,12 +28,12 @@ namespace HL7ECSLib
     /// <summary>
     /// One field spec of ABCpDataTool.parseHL7: the HL7 field suffix and the XML tag it is written as.
     /// </summary>
-    public class h<T1, T2>
+    public class HL7FieldSpec<T1, T2>
     {
         public T1 HL7Field;
         public T2 TagName;
 
-        public h(T1 hl7Field, T2 tagName)
+        public HL7FieldSpec(T1 hl7Field, T2 tagName)
         {
             HL7Field = hl7Field;
             TagName = tagName;
