@@ -35,15 +35,15 @@ namespace HL7ECSLib
 
                 string tag = "";
                 // Empty lines, such as the one left after a trailing newline, are skipped.
-                bool lineLen = hl7line.Length > 0;
-                if (lineLen)
+                bool hasText = hl7line.Length > 0;
+                if (hasText)
                 {
                     char tag_char = hl7line[0];
                     tag = tag_char.ToString();
                     string hL7asXml = HL7ToXmlConverter.ConvertToXml(hl7line);
                     // Field 1 is the sequence number. For C records the value "1" starts a new
                     // curve.
-                    string isResult = HL7ToXmlConverter.getValueFromXML(hL7asXml, tag + ".1");
+                    string sequenceNumber = HL7ToXmlConverter.getValueFromXML(hL7asXml, tag + ".1");
 
                     switch (tag)
                     {
@@ -93,7 +93,7 @@ namespace HL7ECSLib
                                 // most recent curve that was started. If a continuation record
                                 // arrives before any start record, its data goes into an
                                 // unattached builder and is lost.
-                                bool isStart = isResult.Equals("1");
+                                bool isStart = sequenceNumber.Equals("1");
                                 if (isStart)
                                 {
                                     var graph = new Graph();
