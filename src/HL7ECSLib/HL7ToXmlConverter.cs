@@ -39,7 +39,7 @@ namespace HL7ECSLib
 				if (segments[i] != string.Empty)
 				{
 					string segment = segments[i];
-					string[] messageFields = GetMessgeFields(segment);
+					string[] messageFields = GetMessageFields(segment);
 					// The segment id becomes the element name, so an id that is not a valid XML
 					// name makes CreateElement throw.
 					XmlElement messageField = _xmlDoc.CreateElement(messageFields[0]);
@@ -85,10 +85,10 @@ namespace HL7ECSLib
 												// Create a child for each repetition 
 												for (int r = 0; r < rep.Length; ++r)
 												{
-													XmlElement repitition = _xmlDoc.CreateElement(messageFields[0] + "." + j + "." + componentIndex + "." + subComponentIndex + "." + r);
-													repitition.InnerText = rep[r];
-													repitition.SetAttribute("cDel", r == 0 ? subDelimiter : "~");
-													component.AppendChild(repitition);
+													XmlElement repetition = _xmlDoc.CreateElement(messageFields[0] + "." + j + "." + componentIndex + "." + subComponentIndex + "." + r);
+													repetition.InnerText = rep[r];
+													repetition.SetAttribute("cDel", r == 0 ? subDelimiter : "~");
+													component.AppendChild(repetition);
 												}
 												subDelimiter = "&";
 											}
@@ -152,7 +152,7 @@ namespace HL7ECSLib
 			return s;
 		}
 
-		private static string[] GetMessgeFields(string s)
+		private static string[] GetMessageFields(string s)
 		{
 			string[] fields = s.Split('|');
 			return fields;
