@@ -148,32 +148,26 @@ namespace HL7ECSLib
 					}
 				}
 			}
-			string s = _xmlDoc.OuterXml;
-			return s;
+			return _xmlDoc.OuterXml;
 		}
 
 		private static string[] GetMessageFields(string s)
 		{
-			string[] fields = s.Split('|');
-			return fields;
+			return s.Split('|');
 		}
 
 		private static string[] GetComponents(string s)
 		{
-			string[] components = s.Split('^');
-            return components;
+			return s.Split('^');
 		}
 
 		private static string[] GetSubComponents(string s)
 		{
-			string[] subComponents = s.Split('&');
-            
-			return subComponents;
+			return s.Split('&');
 		}
 		private static string[] GetRepetitions(string s)
 		{
-			string[] reps = s.Split('~');
-			return reps;
+			return s.Split('~');
 		}
 
 		private static XmlDocument CreateXmlDoc()
@@ -216,9 +210,7 @@ namespace HL7ECSLib
 			while (HL7.IndexOf("^^") != -1) HL7 = HL7.Replace("^^", "^");
 			HL7 = HL7.Replace("^", "|");
 			while (HL7.IndexOf("||") != -1) HL7 = HL7.Replace("||", "|");
-			string[] s=HL7.Split('|');
-			string[] v=s;
-			return v;
+			return HL7.Split('|');
 		}
 
 		private static bool XMLDebug = false;
