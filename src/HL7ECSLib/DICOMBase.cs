@@ -135,9 +135,7 @@ namespace HL7ECSLib
             prefix = (prefix == null)
                       ? string.Empty
                       : prefix;
-            string uuid = prefix + getUniqueID(maxlen - prefix.Length);
-
-            return uuid;
+            return prefix + getUniqueID(maxlen - prefix.Length);
         }
         /// <summary>
         /// Left-pads the current tick count with zeros and keeps the rightmost maxlen characters.
@@ -150,8 +148,7 @@ namespace HL7ECSLib
             long ticks = dt.Ticks;
 
             string sticks = "".PadLeft(maxlen, '0') + ticks.ToString();
-            string ssticks = sticks.Substring(sticks.Length - maxlen, maxlen);
-            return ssticks;
+            return sticks.Substring(sticks.Length - maxlen, maxlen);
         }
         /// <summary>
         /// Gives a 14-digit local timestamp as yyyyMMddHHmmss, for example 20240102030405. Each
@@ -160,13 +157,11 @@ namespace HL7ECSLib
         /// </summary>
         public static string getDate()
         {
-            string sd = string.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}{5:00}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-            return sd;
+            return string.Format("{0:0000}{1:00}{2:00}{3:00}{4:00}{5:00}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
         }
         public static string getDotID()
         {
-            string res = getDate() + "." + getUniqueID(20);
-                        return res;
+            return getDate() + "." + getUniqueID(20);
 
         }
         /// <summary>
@@ -174,8 +169,7 @@ namespace HL7ECSLib
         /// </summary>
         public static string GetStudyInstanceUID(string pracisID)
         {
-            string uid = string.Format("1.3.6.1.4.1.{0}.{1}", pracisID, 11);
-            return uid;
+            return string.Format("1.3.6.1.4.1.{0}.{1}", pracisID, 11);
         }
         #endregion
 
@@ -203,7 +197,7 @@ namespace HL7ECSLib
             // earlier value or null.
             foreach (string[] lines in hl7lines)
             {
-                string id = string.Empty; ;
+                string id = string.Empty;
                 string hl7send = string.Empty;
 
                 foreach (string str in lines)
@@ -297,8 +291,7 @@ namespace HL7ECSLib
         public static string StringToDICOM(string str)
         {
             // Spaces become component separators, so "Anna Lee" becomes "Anna^Lee".
-            string ret = str.Replace(" ", "^");
-            return ret;
+            return str.Replace(" ", "^");
         }
 
 
@@ -387,12 +380,9 @@ namespace HL7ECSLib
                 changeval.Add("PV1.2", "U");
                 changeval.Add("PV1.8", "Unknown");
                 changeval.Add("PV1.19", getUniqueID(20));
-                string ChipID = dib.ChipID;
-                string Tatto = dib.Tatto;
-               
-                changeval.Add("PID.2", ChipID + "^^^" + dib.ClinicPrefix);
+                changeval.Add("PID.2", dib.ChipID + "^^^" + dib.ClinicPrefix);
                 changeval.Add("PID.3", dib.PatientID + "^^^" + dib.ClinicPrefix);
-                changeval.Add("PID.4",Tatto+ "^^^" + dib.ClinicPrefix);
+                changeval.Add("PID.4",dib.Tatto+ "^^^" + dib.ClinicPrefix);
                 changeval.Add("PID.5", StringToDICOM(dib.FirstName));
                 // The last name is placed in the address field together with a fixed trailing
                 // component.
@@ -631,8 +621,7 @@ namespace HL7ECSLib
             }
             // "|".PadRight(len+5,'¤') gives one '|' plus len+4 '¤'. Each '¤' becomes a placeholder
             // field, so len 2 gives six fields.
-            string sss = tag + "|".PadRight(len + 5, '¤').Replace("¤", "zz^1^2^3^4^5^6^7^8^9^10|") + "A^Z|";
-            return sss;
+            return tag + "|".PadRight(len + 5, '¤').Replace("¤", "zz^1^2^3^4^5^6^7^8^9^10|") + "A^Z|";
         }
         #region validate Tags
 
