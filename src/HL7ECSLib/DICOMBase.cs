@@ -493,10 +493,10 @@ namespace HL7ECSLib
                     sections.Add(hl7.Messages[i].Split('|')[0]);
                 }
                 int maxlineLen = 0; // maxlen of hl7.messages line => padding of empty lines.
-                int c = sections.Count;
+                int messageCount = sections.Count;
                 if(dib.EnableLog)
                 {
-                Console.WriteLine("hl7.Messages {0}", c);
+                Console.WriteLine("hl7.Messages {0}", messageCount);
                 Console.WriteLine("ver: {0}", "2014-11-20.1");
                 }
                 
@@ -522,13 +522,13 @@ namespace HL7ECSLib
                             if (m.Success)
                             {
 
-                                string s1 = m.Groups[1].Value;
+                                string segmentName = m.Groups[1].Value;
                                 if (dib.EnableLog)
-                                Console.WriteLine("s1 section= {0}", s1);
+                                Console.WriteLine("s1 section= {0}", segmentName);
 
-                                if (!sections.Contains(s1))
+                                if (!sections.Contains(segmentName))
                                 {
-                                    sections.Add(s1);
+                                    sections.Add(segmentName);
                                 }
                                 // get tag strip
                                 string striptag = m.Groups[2].Value;
@@ -543,8 +543,8 @@ namespace HL7ECSLib
 
                             // strip in wordsequence
                             string[] words = Regex.Split(keys.Key, "\\W+");
-                            foreach (string sss in words)
-                                Console.WriteLine("strip={0}", sss);
+                            foreach (string word in words)
+                                Console.WriteLine("strip={0}", word);
 
                             MatchCollection matches = Regex.Matches(keys.Key.Replace(".", " "), "[a-z]?\\d+", RegexOptions.IgnoreCase);
                             foreach (Match match in matches)
@@ -558,15 +558,15 @@ namespace HL7ECSLib
                 }
 
                 if(dib.EnableLog)
-                Console.WriteLine("after hl7.Messages {0}<>{1}", c, sections.Count);
+                Console.WriteLine("after hl7.Messages {0}<>{1}", messageCount, sections.Count);
                 // New segments are appended after the original messages, in the order their keys
                 // were found, padded to maxlineLen fields, and then filled from changeval.
-                if (c!= sections.Count)
+                if (messageCount!= sections.Count)
                 {
                     //// add missing sections lines 
                     List<string> newhl7 = new List<string>();
                     newhl7.AddRange(hl7.Messages);
-                    for (int i = c ; i < sections.Count; i++)
+                    for (int i = messageCount ; i < sections.Count; i++)
                     {
                         if(dib.EnableLog)
                         Console.WriteLine("Append new hl7 {0}",sections[i]);
