@@ -56,8 +56,7 @@ namespace HL7ECSLib.Connect
         {
             get
             {
-                string[] a = _ack;
-                return a;
+                return _ack;
             }
             set
             {
@@ -71,8 +70,6 @@ namespace HL7ECSLib.Connect
             TcpClient tcpc = new TcpClient(ip, port);
 
             NetworkStream ns = tcpc.GetStream();
-            StreamReader sr = new StreamReader(ns);
-            StreamWriter sw = new StreamWriter(ns);
 
             ASCIIEncoding asen = new ASCIIEncoding();
             byte[] b = asen.GetBytes(message);
@@ -166,15 +163,11 @@ namespace HL7ECSLib.Connect
         /// <param name="message"></param>
         public string AddHL7TextControl(string message)
         {
-            string data = "<START_BYTE>" + message + "<END_BYTE>" + "<CR>";
-            return data;
+            return "<START_BYTE>" + message + "<END_BYTE>" + "<CR>";
         }
         private string AddHL7Control(string message)
         {
-            string returnMessage = String.Empty;
-            returnMessage = message.Replace("<START_BYTE>", String.Format("{0}", Convert.ToChar(START_BYTE))).Replace("<END_BYTE>", String.Format("{0}", Convert.ToChar(END_BYTE))).Replace("<CR>", String.Format("{0}", Convert.ToChar(END_LINE)));
-            string data = returnMessage;
-            return data;
+            return message.Replace("<START_BYTE>", String.Format("{0}", START_BYTE)).Replace("<END_BYTE>", String.Format("{0}", END_BYTE)).Replace("<CR>", String.Format("{0}", END_LINE));
         }
 
 
@@ -501,7 +494,6 @@ namespace HL7ECSLib.Connect
                     {
                         server.ReceiveTimeout = SocketReadTimeout;
                         int rece = server.Receive(bytes);
-                        bool shift = false;
                         bytes = fragmentRead(server, bytes, ref rece);
 
                         string dataR = Encoding.ASCII.GetString(bytes, 0, rece);
@@ -561,7 +553,6 @@ namespace HL7ECSLib.Connect
                 readingBuffer.AddRange(CopyArray<byte>(data, bytesSpacefree));
 
                 hl7Info.AppendLine(String.Format(".Second.ms={0}.{1}, Bytes= {2}, {3}", DateTime.Now.Second, DateTime.Now.Millisecond, bytesSpacefree, Encoding.ASCII.GetString(data, 0, bytesSpacefree)));
-                string dataR = Encoding.ASCII.GetString(readingBuffer.ToArray(), 0, readingBuffer.ToArray().Length);
 
                 bytesSpacefree = -1;
                 if (!checkStartEnd(readingBuffer.ToArray()))  // only try read if end byte or buffersize +1 chars missing
@@ -670,7 +661,6 @@ namespace HL7ECSLib.Connect
                     bool isDICOM = false;
                     if (dataR.Length > 10)
                     {
-                        byte[] dicomStrip = new byte[2];
                         Console.WriteLine("First:{0}", bytes[0]);
                         // Is DICOM Delarataion of Association
                         if (bytes[0] == 1 && bytes[1] == 0 && bytes[2] == 0 && bytes[3] == 0)
@@ -679,8 +669,6 @@ namespace HL7ECSLib.Connect
                             isDICOM = true;
 
                             // For DICOM modal Test server;
-                            byte[] b = Encoding.ASCII.GetBytes("back");
-
                             switch (bytes[0])
                             {
                                 case 0x11:
@@ -824,7 +812,6 @@ namespace HL7ECSLib.Connect
                 bool isDICOM = false;
                 if (dataR.Length > 10)
                 {
-                    byte[] dicomStrip = new byte[2];
                     Console.WriteLine("First:{0}", bytes[0]);
                     // Is DICOM Delarataion of Association
                     if (bytes[0] == 1 && bytes[1] == 0 && bytes[2] == 0 && bytes[3] == 0)
@@ -833,8 +820,6 @@ namespace HL7ECSLib.Connect
                         isDICOM = true;
 
                         // For DICOM modal Test server;
-                        byte[] b = Encoding.ASCII.GetBytes("back");
-
                         switch (bytes[0])
                         {
                             case 0x11:
