@@ -546,23 +546,23 @@ namespace HL7ECSLib.Connect
 
             StringBuilder hl7Info = new StringBuilder();
             List<byte> readingBuffer = new List<byte>();
-            int bytesSpacefree = receivedDataLength;
-            int lastReadLenght = receivedDataLength;
-            while (bytesSpacefree > 0)
+            int bytesRead = receivedDataLength;
+            int firstReadLength = receivedDataLength;
+            while (bytesRead > 0)
             {
-                readingBuffer.AddRange(CopyArray<byte>(data, bytesSpacefree));
+                readingBuffer.AddRange(CopyArray<byte>(data, bytesRead));
 
-                hl7Info.AppendLine(String.Format(".Second.ms={0}.{1}, Bytes= {2}, {3}", DateTime.Now.Second, DateTime.Now.Millisecond, bytesSpacefree, Encoding.ASCII.GetString(data, 0, bytesSpacefree)));
+                hl7Info.AppendLine(String.Format(".Second.ms={0}.{1}, Bytes= {2}, {3}", DateTime.Now.Second, DateTime.Now.Millisecond, bytesRead, Encoding.ASCII.GetString(data, 0, bytesRead)));
 
-                bytesSpacefree = -1;
+                bytesRead = -1;
                 if (!checkStartEnd(readingBuffer.ToArray()))  // only try read if end byte or buffersize +1 chars missing
-                    bytesSpacefree = server.Receive(data);
+                    bytesRead = server.Receive(data);
 
             }
 
             Buffer.BlockCopy(readingBuffer.ToArray(), 0, data, 0, readingBuffer.ToArray().Length);
             receivedDataLength = readingBuffer.ToArray().Length;
-            if (receivedDataLength != lastReadLenght)
+            if (receivedDataLength != firstReadLength)
             {
                 Console.WriteLine("Fragment read:");
                 Console.WriteLine("{0}", hl7Info.ToString());
