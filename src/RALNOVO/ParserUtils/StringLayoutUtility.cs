@@ -86,13 +86,13 @@ namespace RALNOVO.ParserUtils
 					// if set then replace old string by new string and set the replacement value to the instace property.
 					foreach (Attribute a in pi.GetCustomAttributes(true))
 					{
-						StringMaskAttribute sla = a as StringMaskAttribute;
-						if (sla != null)
+						StringMaskAttribute sma = a as StringMaskAttribute;
+						if (sma != null)
 						{
 							string input_value = (string)pi.GetValue(this, null);
 							if (input_value != null)
 							{
-								input_value = input_value.Replace(sla.OldString, sla.NewString);
+								input_value = input_value.Replace(sma.OldString, sma.NewString);
 								pi.SetValue(this, input_value, null);
 							}
 							break;
