@@ -1,6 +1,0 @@
-using System.Windows.Forms;
-using NordeTra;
-
-
-namespace ZenmeZa {
-}
