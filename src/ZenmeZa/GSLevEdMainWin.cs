@@ -9,7 +9,7 @@ namespace ZenmeZa {
 
 		// Fields
         private static int WM_QUIT = 0x12;
-        private static int WM_DEVICECHANGE = 0x219;
+        private const int WM_DEVICECHANGE = 0x219;
 
 		/// <summary>
 		/// Sequential layout so the struct matches the native MSG that PeekMessage fills in.
@@ -85,8 +85,7 @@ namespace ZenmeZa {
                         break;
                     switch (lpMsg.message)
                     {
-                        // 0x219 is the WM_DEVICECHANGE value.
-                        case 0x219:
+                        case WM_DEVICECHANGE:
                             Console.WriteLine("OK");
                             break;
                     }
