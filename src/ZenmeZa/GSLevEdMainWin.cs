@@ -23,7 +23,7 @@ namespace ZenmeZa {
         [StructLayout(LayoutKind.Sequential)]
         private struct MSG
         {
-            public IntPtr hwmd;
+            public IntPtr hwnd;
             public int message;
             public IntPtr wParam;
             public IntPtr lParam;
