@@ -108,7 +108,7 @@ namespace ZenmeZa {
 			if (_source.Listeners["DefaultErrorLog"] != null) return;
 			// The fallback applies only when nothing was configured: either the lone "Default"
 			// listener with the switch Off, or no listeners at all.
-			if (_source.Listeners.Count == 1 && _source.Listeners[0].Name == "Default" && (int)_source.Switch.Level == 0) {
+			if (_source.Listeners.Count == 1 && _source.Listeners[0].Name == "Default" && _source.Switch.Level == SourceLevels.Off) {
 				_source.Switch.Level = SourceLevels.Error;
 				AddDefaultErrorLog(defaultFileName);
 			} else if (_source.Listeners.Count == 0) {
