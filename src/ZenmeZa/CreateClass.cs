@@ -29,7 +29,7 @@ namespace ZenmeZa
                         // empty string would return 0 and match.
                         if (".xml;.xsl;.dtd;.bat".IndexOf(fi.Extension.ToLower()) != -1 && fi.Extension.Length > 0)
                         {
-                            string data = new StreamReader(asm.GetManifestResourceStream(string.Format("{0}", resource))).ReadToEnd();
+                            string data = new StreamReader(asm.GetManifestResourceStream(resource)).ReadToEnd();
                             asm.GetManifestResourceInfo(resource);
                             string[] rec = resource.Split('.');
                             // Drops the first dot-separated segment. For example, "Asm.data.x.xsl"

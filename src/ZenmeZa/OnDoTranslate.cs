@@ -62,7 +62,7 @@ namespace ZenmeZa
                 {
                     string s = string.Format("Fejl i {0}, Vetvision lab xml er ikke konverteret korrekt", xslfile);
                     
-                    Form1 f = new Form1(){Text = string.Concat("doTrans #100")};
+                    Form1 f = new Form1(){Text = "doTrans #100"};
                     f.rtError.AppendText(s);
                     f.richTextBox1.AppendText(s);
                     f.richTextBox1.AppendText(doc.InnerXml);
