@@ -73,7 +73,6 @@ namespace ZenmeZa
             }
             catch (Exception ex)
             {
-                 StreamReader sr = new StreamReader(xmlfile, Encoding.Unicode);
                 string s = Utf8ToUnicode(a);
                 Stream stm = new MemoryStream(Encoding.Unicode.GetBytes(s));
                 stm.Seek(0, SeekOrigin.Begin);
