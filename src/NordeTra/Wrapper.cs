@@ -140,18 +140,18 @@ namespace NordeTra
                         _dataObject = value;
                         if (null != _obj && null != _dataObject)
                         {
-                            // A value that is not a LABProvider makes lb null. The plugin's
+                            // A value that is not a LABProvider makes provider null. The plugin's
                             // DataObject is then set to null, not to the value.
-                            LABProvider lb = _dataObject as LABProvider;
-                            if(null != lb) { Console.WriteLine("PATH.CHECK {0}", lb.BasePath); }
+                            LABProvider provider = _dataObject as LABProvider;
+                            if(null != provider) { Console.WriteLine("PATH.CHECK {0}", provider.BasePath); }
                             
-                            PropertyInfo pi2 = _obj.GetType().GetProperty("DataObject", BindingFlags.Public | BindingFlags.Instance);
-                            if (null != pi2 && pi2.CanWrite)
+                            PropertyInfo property = _obj.GetType().GetProperty("DataObject", BindingFlags.Public | BindingFlags.Instance);
+                            if (null != property && property.CanWrite)
                             {
                                 Console.WriteLine("PATH.CHECK set");
                                 // Writes only when the plugin exposes a public writable instance
                                 // DataObject property.
-                                pi2.SetValue(_obj, lb, null);
+                                property.SetValue(_obj, provider, null);
                             }
                         }
                     }
@@ -171,10 +171,10 @@ namespace NordeTra
                     {
                         try
                         {
-                            PropertyInfo pi2 = _obj.GetType().GetProperty("Alias", BindingFlags.Public | BindingFlags.Instance);
-                            if (null != pi2 && pi2.CanRead)
+                            PropertyInfo property = _obj.GetType().GetProperty("Alias", BindingFlags.Public | BindingFlags.Instance);
+                            if (null != property && property.CanRead)
                             {
-                                Console.WriteLine("Get.Alias: {0}", pi2.GetValue(_obj, null));
+                                Console.WriteLine("Get.Alias: {0}", property.GetValue(_obj, null));
                             }
                         }
                         catch (Exception e) { Console.WriteLine("{0} error get.Alias: {1}", GetType(), e.Message); }
@@ -191,10 +191,10 @@ namespace NordeTra
                         try
                         {
                             Console.WriteLine("Set.Alias: {0}", value);
-                            PropertyInfo pi2 = _obj.GetType().GetProperty("Alias", BindingFlags.Public | BindingFlags.Instance);
-                            if (null != pi2 && pi2.CanWrite)
+                            PropertyInfo property = _obj.GetType().GetProperty("Alias", BindingFlags.Public | BindingFlags.Instance);
+                            if (null != property && property.CanWrite)
                             {
-                                pi2.SetValue(_obj, value, new object[] { });
+                                property.SetValue(_obj, value, new object[] { });
                             }
                         }
                         catch (Exception e) { Console.WriteLine("{0} error set.Alias: {1}", GetType(), e.Message); }
@@ -423,44 +423,44 @@ namespace NordeTra
             {
                 get
                 {
-                    PortInfo _ipx = new PortInfo();
+                    PortInfo portInfo = new PortInfo();
                     
                     if (null != _obj)
                     {
                         try{
-                            FieldInfo pp2 = _obj.GetType().GetField("DefaultPortInfo", BindingFlags.Public | BindingFlags.Instance);
-                            if (null != pp2)
+                            FieldInfo portInfoField = _obj.GetType().GetField("DefaultPortInfo", BindingFlags.Public | BindingFlags.Instance);
+                            if (null != portInfoField)
                             {
-                                foreach (FieldInfo fi in pp2.FieldType.GetFields())
+                                foreach (FieldInfo fi in portInfoField.FieldType.GetFields())
                                 {
-                                    Console.WriteLine("_ipx:{0}: {1}, {2}", pp2.FieldType, fi.Name, fi.GetValue(pp2.GetValue(_obj)));
-                                    _ipx.GetType().GetField(fi.Name).SetValue(_ipx, fi.GetValue(pp2.GetValue(_obj)));
+                                    Console.WriteLine("_ipx:{0}: {1}, {2}", portInfoField.FieldType, fi.Name, fi.GetValue(portInfoField.GetValue(_obj)));
+                                    portInfo.GetType().GetField(fi.Name).SetValue(portInfo, fi.GetValue(portInfoField.GetValue(_obj)));
                                 }
                             }
                             
                             if (null != _obj)
                             {
                                 Console.WriteLine("1.DefaultPortInfo");
-                                PropertyInfo pi2 = _obj.GetType().GetProperty("DefaultPortInfo", BindingFlags.Public | BindingFlags.Instance);
-                                if (null != pi2 && pi2.CanRead)
+                                PropertyInfo portInfoProperty = _obj.GetType().GetProperty("DefaultPortInfo", BindingFlags.Public | BindingFlags.Instance);
+                                if (null != portInfoProperty && portInfoProperty.CanRead)
                                 {
                                     Console.WriteLine("2.DefaultPortInfo");
-                                    // A null plugin value makes aa.GetType() throw. The catch then
+                                    // A null plugin value makes pluginPortInfo.GetType() throw. The catch then
                                     // returns the still empty PortInfo.
-                                    object aa = pi2.GetValue(_obj, null);
+                                    object pluginPortInfo = portInfoProperty.GetValue(_obj, null);
                                     
-                                    foreach (PropertyInfo pa in aa.GetType().GetProperties())
+                                    foreach (PropertyInfo pa in pluginPortInfo.GetType().GetProperties())
                                     {
                                         Console.WriteLine("_ipq:{0}, {1}", pa.Name, "");
                                     }
                                     
-                                    foreach (FieldInfo fi in aa.GetType().GetFields())
+                                    foreach (FieldInfo fi in pluginPortInfo.GetType().GetFields())
                                     {
-                                        Console.WriteLine("_ipy:{0}: {1}, {2}", aa.GetType(), fi.Name, fi.GetValue(aa));
+                                        Console.WriteLine("_ipy:{0}: {1}, {2}", pluginPortInfo.GetType(), fi.Name, fi.GetValue(pluginPortInfo));
                                         // Copies each public field by name. A field missing on
                                         // PortInfo throws and stops the copy, leaving the earlier
                                         // fields set.
-                                        _ipx.GetType().GetField(fi.Name).SetValue(_ipx, fi.GetValue(aa));
+                                        portInfo.GetType().GetField(fi.Name).SetValue(portInfo, fi.GetValue(pluginPortInfo));
                                     }
                                 }
                             }
@@ -470,9 +470,9 @@ namespace NordeTra
                     else
                     {
                         // Without a plugin the default port is local loopback on 1270.
-                        _ipx.LabEqAddress = "127.0.0.1"; _ipx.LabPort = 1270;
+                        portInfo.LabEqAddress = "127.0.0.1"; portInfo.LabPort = 1270;
                     }
-                    return _ipx;
+                    return portInfo;
                 }
             }
 
