@@ -223,14 +223,14 @@ namespace NordeTra
                         // Only the key is lower-cased for matching. Values are taken from p so
                         // they keep their case. Both strings have the same length, so index works
                         // in either.
-                        string os = args[x].Substring(1).ToLower();
-                        int index = os.IndexOf(":");
+                        string lowerOption = args[x].Substring(1).ToLower();
+                        int index = lowerOption.IndexOf(":");
                         // Options without a colon, or starting with one, carry no value and are
                         // skipped.
                         if (index > 0)
                         {
-                            string os2 = os.Substring(0, index);
-                            switch (os2)
+                            string key = lowerOption.Substring(0, index);
+                            switch (key)
                             {
                                 case "client":
                                     client = p.Substring(index + 1);
@@ -403,12 +403,12 @@ namespace NordeTra
                                 newprovider.LogPath = provider.LogPath;
                                 newprovider.EnabledLog= provider.EnabledLog;                                
 
-                                foreach (OnDoTranslate onld in provider.TranslateDocs)
+                                foreach (OnDoTranslate translate in provider.TranslateDocs)
                                 {
-                                    OnDoTranslate newonld = new OnDoTranslate();
-                                    newonld.BasePath = provider.BasePath + newprovider.Alias + "\\";
-                                    newonld.XSLFileName = @"data\" + newprovider.Alias + ".xsl";
-                                    newprovider.TranslateDocs.Add(newonld);
+                                    OnDoTranslate newTranslate = new OnDoTranslate();
+                                    newTranslate.BasePath = provider.BasePath + newprovider.Alias + "\\";
+                                    newTranslate.XSLFileName = @"data\" + newprovider.Alias + ".xsl";
+                                    newprovider.TranslateDocs.Add(newTranslate);
                                 }
 
 
