@@ -234,11 +234,11 @@ namespace NordeTra
         {
             // The original station handle is only logged and never restored, so the whole process
             // stays on winsta0 afterwards.
-            IntPtr h = GetProcessWindowStation();
+            IntPtr hSavedStation = GetProcessWindowStation();
             // GetLastWin32Error is meaningful only when the preceding call failed; after a success
             // it may hold an old value.
             Console.WriteLine("GetProcessWindowStation Lasterror= " + Marshal.GetLastWin32Error().ToString());
-            Console.WriteLine("GetProcessWindowStation hwinstaSave= " + h.ToString());
+            Console.WriteLine("GetProcessWindowStation hwinstaSave= " + hSavedStation.ToString());
 
             IntPtr hWindowStation = OpenWindowStation("winsta0",
                                                       false,
@@ -248,20 +248,20 @@ namespace NordeTra
 
             // Returns nonzero on success despite the IntPtr declaration. A zero handle from
             // OpenWindowStation makes this call fail.
-            IntPtr h2 = SetProcessWindowStation(hWindowStation);
+            IntPtr stationSet = SetProcessWindowStation(hWindowStation);
             Console.WriteLine("SetProcessWindowStation lasterror = " + Marshal.GetLastWin32Error().ToString());
-            Console.WriteLine("SetProcessWindowStation hwinsta2= " + h2.ToString());
+            Console.WriteLine("SetProcessWindowStation hwinsta2= " + stationSet.ToString());
             // The flags add up to 0x20000 | 0x40000 | 0x80 | 0x1 = 0x60081.
             uint flags = READ_CONTROL | WRITE_DAC | DESKTOP_WRITEOBJECTS | DESKTOP_READOBJECTS;
-            IntPtr hw = OpenDesktop("default", 0, true,flags );
+            IntPtr hDesktop = OpenDesktop("default", 0, true,flags );
             Console.WriteLine("OpenDesktop lasterror = " + Marshal.GetLastWin32Error().ToString());
-            Console.WriteLine("OpenDesktop hdesk= " + hw.ToString());
+            Console.WriteLine("OpenDesktop hdesk= " + hDesktop.ToString());
 
             // SetThreadDesktop fails if this thread already owns windows or hooks, which is why a
             // fresh thread is used.
-            bool b = SetThreadDesktop(hw);
+            bool desktopSet = SetThreadDesktop(hDesktop);
             Console.WriteLine("SetThreadDesktop lasterror = " + Marshal.GetLastWin32Error().ToString());
-            Console.WriteLine("SetThreadDesktop Success= " + b.ToString());
+            Console.WriteLine("SetThreadDesktop Success= " + desktopSet.ToString());
 
             try
             {
