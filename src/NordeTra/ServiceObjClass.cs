@@ -78,8 +78,8 @@ namespace NordeTra
                     Console.WriteLine("No plugin named {0} for {1}", lp.Name, lp.Alias);
                     continue;
                 }
-                object o2 = Activator.CreateInstance(found.GetType());
-                ILABProvider plugin = o2 as ILABProvider ?? new Wrapper(o2);
+                object instance = Activator.CreateInstance(found.GetType());
+                ILABProvider plugin = instance as ILABProvider ?? new Wrapper(instance);
                 plugin.DataObject = lp;
                 plugin.Alias = lp.Alias;
                 plugin.EquipmentReceive += new EquipmentEvent(plugin_EquipmentReceive);
