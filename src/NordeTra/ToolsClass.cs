@@ -15,22 +15,22 @@ namespace NordeTra
             Object p = null;
             Console.WriteLine("");
             Console.WriteLine("\tLook in: {0}, {1}", type.Name, file);
-            foreach (Type i in type.GetInterfaces())
+            foreach (Type iface in type.GetInterfaces())
             {
-                Console.WriteLine("\t\tInterface:{0}={1}, ({2}={3})", i.Name, typeof(T).Name, i, typeof(T));
-                if (i.Name.Equals(typeof(T).Name))
+                Console.WriteLine("\t\tInterface:{0}={1}, ({2}={3})", iface.Name, typeof(T).Name, iface, typeof(T));
+                if (iface.Name.Equals(typeof(T).Name))
                 {
                     Console.WriteLine("\t\t\ttry.new.load: {0}", type.Name);
                     // An instance is created for every matching interface, so p ends up as the
                     // last one created.
                     p = Activator.CreateInstance(type);
-                    foreach (var j in type.GetMethods())
+                    foreach (var method in type.GetMethods())
                     {
-                        Console.WriteLine("\t\tMethod: {0}", j.Name);
+                        Console.WriteLine("\t\tMethod: {0}", method.Name);
                         // The match ignores case, but GetMethod below looks the name up exactly,
                         // so an overload with the same name makes that lookup throw an ambiguity
                         // error.
-                        if (j.Name.Equals("Run", StringComparison.CurrentCultureIgnoreCase))
+                        if (method.Name.Equals("Run", StringComparison.CurrentCultureIgnoreCase))
                         {
                             try
                             {
@@ -46,7 +46,7 @@ namespace NordeTra
                             {
                                 // Run is invoked with no arguments; a Run with parameters fails
                                 // here and the error is only written to the console.
-                                type.GetMethod(j.Name).Invoke(p, null);
+                                type.GetMethod(method.Name).Invoke(p, null);
                             }
                             catch (Exception ex)
                             {
