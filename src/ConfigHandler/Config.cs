@@ -24,11 +24,7 @@ namespace ConfigHandler
         /// </summary>
         public void SerializeToXml()
         {
-            // The instance is created only for its type. The serializer writes this object's
-            // properties.
-            Config cfg = new Config();
-
-            XmlSerializer x = new XmlSerializer(cfg.GetType());
+            XmlSerializer x = new XmlSerializer(typeof(Config));
             // The path is relative, so the file is written to the process's current working
             // directory. The writer is closed even if Serialize throws.
             TextWriter tw = new StreamWriter("Config.xml");
