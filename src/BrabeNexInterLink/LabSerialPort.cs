@@ -36,9 +36,7 @@ namespace BrabeNexInterLink
 
         public string[] getPorts()
         {
-            string[] portnames = SerialPort.GetPortNames();
-
-            return portnames;
+            return SerialPort.GetPortNames();
         }
 
         void open()
@@ -104,9 +102,7 @@ namespace BrabeNexInterLink
         {
             get
             {
-                byte[] bytes = ReciveBuffer.ToArray();
-
-                return bytes;
+                return ReciveBuffer.ToArray();
             }
         }
 
@@ -255,9 +251,7 @@ namespace BrabeNexInterLink
         {
             System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
 
-            byte[] sr = encoding.GetBytes(str);
-
-            return sr;
+            return encoding.GetBytes(str);
         }
 
         public bool getCOMData(byte[] rawdata, ref byte[] databytes, ref MessageType messageType)
