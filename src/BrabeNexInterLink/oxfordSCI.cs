@@ -116,7 +116,6 @@ namespace BrabeNexInterLink
         public bool Start()
         {
             runIsNeverCalled = false;
-            string strExeFilePath = System.Windows.Forms.Application.ExecutablePath;
             _folder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "");
             _logPath = _folder+"\\Logs\\";
 
@@ -322,7 +321,7 @@ namespace BrabeNexInterLink
             long s = 0;
 
             foreach (byte b in buffer)
-                s += (byte)b;
+                s += b;
 
             byte rem = (byte)(s % 256);
             byte sum = (byte)(0 - rem);
@@ -331,7 +330,7 @@ namespace BrabeNexInterLink
 
             Console.WriteLine("CALC chesksum=[{0}]=[{1}]", myCheckSum, port.HEXCheckSum);
 
-            return port.HEXCheckSum.Equals(myCheckSum) ? true : false;
+            return port.HEXCheckSum.Equals(myCheckSum);
         }
 
         // Direct COM port mode
@@ -439,7 +438,7 @@ namespace BrabeNexInterLink
 
                 for (int i0 = 0; i0 < testRecord.Length; i0++)
                 {
-                    string xt = (i0 < tag0.Length) ? tag0[i0] : ("H_" + i0).ToString();
+                    string xt = (i0 < tag0.Length) ? tag0[i0] : "H_" + i0;
                     result += string.Format("        <{0}>{1}</{0}>\r\n", xt, xmlConvert(testRecord[i0]), xt);
                 }
 
@@ -458,7 +457,7 @@ namespace BrabeNexInterLink
 
                         for (int i1 = 0; i1 < commonEntry.Length; i1++)
                         {
-                            string xt = (i1 < tag1.Length) ? tag1[i1] : ("H_" + i1).ToString();
+                            string xt = (i1 < tag1.Length) ? tag1[i1] : "H_" + i1;
 
                             result += string.Format("          <{0}>{1}</{0}>\r\n", xt, xmlConvert(commonEntry[i1]), xt);
                         }
@@ -497,7 +496,6 @@ namespace BrabeNexInterLink
 
             XmlDocument d = new XmlDocument();
 
-            long z2 = mem.Length;
             mem.Position = 0;
 
             d.Load(mem);
@@ -505,9 +503,7 @@ namespace BrabeNexInterLink
 
             XmlNodeList list = d.GetElementsByTagName("value");
 
-            string z3 = list[0].InnerXml;
-
-            return z3;
+            return list[0].InnerXml;
         }
 
 
@@ -619,7 +615,7 @@ namespace BrabeNexInterLink
                 wport.ReadTimeout = 100;
                 wport.Open();
 
-                string data = wport.ReadExisting();
+                wport.ReadExisting();
             }
         }
 
@@ -639,9 +635,7 @@ namespace BrabeNexInterLink
                 proc.StartInfo = procStartInfo;
                 proc.Start();
              
-                string result = proc.StandardOutput.ReadToEnd();
-             
-                Console.WriteLine(result);
+                Console.WriteLine(proc.StandardOutput.ReadToEnd());
             }
             catch (Exception)
             {}
