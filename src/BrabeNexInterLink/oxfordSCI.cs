@@ -288,8 +288,8 @@ namespace BrabeNexInterLink
 
         private void TestStatus(System.IO.Ports.SerialDataReceivedEventArgs e)
         {
-            DateTime time2 = DateTime.Now;
-            TimeSpan ChkDuration = time2.Subtract(sendStatus);
+            DateTime now = DateTime.Now;
+            TimeSpan ChkDuration = now.Subtract(sendStatus);
 
             try
             {
@@ -400,7 +400,7 @@ namespace BrabeNexInterLink
 
         /// <summary>
         /// The first CRLF-separated line is the sample header, and each later non-blank line is one
-        /// analyte. Fields are split on commas and named from tag0 or tag1 by position. Fields past
+        /// analyte. Fields are split on commas and named from headerTags or analyteTags by position. Fields past
         /// the list become H_&lt;index&gt;, so a 12-field header ends with H_10 and H_11. With
         /// fewer than three lines the result is an empty string.
         /// </summary>
@@ -408,16 +408,16 @@ namespace BrabeNexInterLink
         {
             string result = "";
 
-            string[] tag0 = new string[] {"MessageType","SequenceNumber","InstrumentID","InstrumentNumber",
+            string[] headerTags = new string[] {"MessageType","SequenceNumber","InstrumentID","InstrumentNumber",
             "SampleID","Species","TestNumber",  "Date","Time","SampleType"};
 
-            string[] tag1 = new string[] { "TestID", "Result", "Flags", "Units","Status", "ErrorCodeID" };
+            string[] analyteTags = new string[] { "TestID", "Result", "Flags", "Units","Status", "ErrorCodeID" };
 
             string[] array = System.Text.RegularExpressions.Regex.Split(System.Text.Encoding.UTF8.GetString(buffer), "\r\n");
 
             if (array.Length > 2)
             {
-                string[] testRecord = array[0].Split(',');
+                string[] headerFields = array[0].Split(',');
 
                 result += "<data>\r\n";
                 result += string.Format("<{0}>{1}</{0}>\r\n", "version", ver.ToString());
@@ -436,10 +436,10 @@ namespace BrabeNexInterLink
                 //------------
                 result += "    <sampleInfo>\r\n";
 
-                for (int i0 = 0; i0 < testRecord.Length; i0++)
+                for (int i0 = 0; i0 < headerFields.Length; i0++)
                 {
-                    string xt = (i0 < tag0.Length) ? tag0[i0] : "H_" + i0;
-                    result += string.Format("        <{0}>{1}</{0}>\r\n", xt, xmlConvert(testRecord[i0]), xt);
+                    string xt = (i0 < headerTags.Length) ? headerTags[i0] : "H_" + i0;
+                    result += string.Format("        <{0}>{1}</{0}>\r\n", xt, xmlConvert(headerFields[i0]), xt);
                 }
 
                 result += "    </sampleInfo>\r\n";
@@ -450,16 +450,16 @@ namespace BrabeNexInterLink
                 {
                     if (array[i].TrimStart(' ').Trim().Length > 0)
                     {
-                        string[] commonEntry = array[i].Split(',');
+                        string[] analyteFields = array[i].Split(',');
 
                         result += "        <analyte>\r\n";
 
 
-                        for (int i1 = 0; i1 < commonEntry.Length; i1++)
+                        for (int i1 = 0; i1 < analyteFields.Length; i1++)
                         {
-                            string xt = (i1 < tag1.Length) ? tag1[i1] : "H_" + i1;
+                            string xt = (i1 < analyteTags.Length) ? analyteTags[i1] : "H_" + i1;
 
-                            result += string.Format("          <{0}>{1}</{0}>\r\n", xt, xmlConvert(commonEntry[i1]), xt);
+                            result += string.Format("          <{0}>{1}</{0}>\r\n", xt, xmlConvert(analyteFields[i1]), xt);
                         }
 
                         result += "        </analyte>\r\n";
