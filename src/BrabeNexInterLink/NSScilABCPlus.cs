@@ -39,7 +39,7 @@ namespace BrabeNexInterLink
         private string RequisitionID = string.Empty;
 
         private ServerLibrary.ASTMHostV2 host;
-        private Thread st;
+        private Thread serverThread;
         private int idx;
 
         #region ILABProvider Members
@@ -155,8 +155,8 @@ namespace BrabeNexInterLink
 
             Console.WriteLine("ABC: {0} in on {1}, {2}", this.GetType(),  host.IPAddress, host.Port);
             // host.Start runs on its own thread, so Start returns without waiting on the listener.
-            st = new Thread( new ThreadStart(runServer));
-            st.Start();
+            serverThread = new Thread( new ThreadStart(runServer));
+            serverThread.Start();
 
             return true;
         }
@@ -188,12 +188,12 @@ namespace BrabeNexInterLink
                     // socket's local port equals this host's port. The "address:port" text is
                     // split on ':', so the check runs only when exactly two parts come back. An
                     // endpoint whose text has more colons skips the check and is handled.
-                    string[] speap = string.Format("{0}", args.Client.ClientData.Socket.LocalEndPoint).Split(':');
-                    if (speap.Length == 2)
+                    string[] endPointParts = string.Format("{0}", args.Client.ClientData.Socket.LocalEndPoint).Split(':');
+                    if (endPointParts.Length == 2)
                     {
-                        if (!speap[1].Equals(host.Port.ToString()))
+                        if (!endPointParts[1].Equals(host.Port.ToString()))
                         {
-                            Console.WriteLine("Not service by this service ( {0}, {1})  ", host.Port, speap[1]);
+                            Console.WriteLine("Not service by this service ( {0}, {1})  ", host.Port, endPointParts[1]);
                             // Another service owns this connection, so the notification is dropped
                             // before the switch.
                             return;
