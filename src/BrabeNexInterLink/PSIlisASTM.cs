@@ -245,13 +245,13 @@ namespace BrabeNexInterLink
             host.IPAddress = LP.LabEqAddress;
 
             //Vérification que l'IP est valide, sinon le thread crash avec une erreur d'IP.
-            IPHostEntry host2 = Dns.GetHostByName(Environment.MachineName);
-            IPAddress[] addresses = host2.AddressList;
-            bool x = false;
+            IPHostEntry machineEntry = Dns.GetHostByName(Environment.MachineName);
+            IPAddress[] addresses = machineEntry.AddressList;
+            bool isLocalAddress = false;
             // A host name such as the default localhost stands for its first IPv4 address, since the
             // listener parses a dotted address; a loopback address is always on this machine.
             foreach (IPAddress named in Dns.GetHostAddresses(host.IPAddress))
-                if (named.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { host.IPAddress = named.ToString(); x = IPAddress.IsLoopback(named); break; }
+                if (named.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) { host.IPAddress = named.ToString(); isLocalAddress = IPAddress.IsLoopback(named); break; }
             // Otherwise the listener thread is only started when the address matches one of this
             // machine's addresses as text.
             for (int i = 0; i < addresses.Length; i++)
@@ -259,7 +259,7 @@ namespace BrabeNexInterLink
                 Console.WriteLine("IP Address {0}: {1} ", i, addresses[i].ToString());
                 if ( host.IPAddress.Equals(addresses[i].ToString()) )
                 {
-                    x = true;
+                    isLocalAddress = true;
                 }
             }                        
             // Only logged; the match result does not affect whether the server starts.
@@ -270,13 +270,13 @@ namespace BrabeNexInterLink
             }
             Console.WriteLine("PSIlisASTM: {0} in on {1}, {2}", this.GetType(), LP.LabEqAddress , LP.LabPort);
 
-            if ( x )
+            if ( isLocalAddress )
             {
                 host.Port = LP.LabPort ;
                 //Start sur un thread dedier
                 Console.WriteLine("PSIlisASTM: {0} in on {1}, {2}", this.GetType(), host.IPAddress,host.Port );
-                st = new System.Threading.Thread(new System.Threading.ThreadStart(runServer));
-                st.Start();    
+                serverThread = new System.Threading.Thread(new System.Threading.ThreadStart(runServer));
+                serverThread.Start();    
             }
             else
             {
@@ -297,7 +297,7 @@ namespace BrabeNexInterLink
         }
 
         private ASTMHost host = null;
-        private Thread st = null;
+        private Thread serverThread = null;
         List<OnDoTranslate> translates = new List<OnDoTranslate>();
 
         /// <summary>
@@ -314,12 +314,12 @@ namespace BrabeNexInterLink
                 {
                     // Splits the local endpoint text on ':'; an IPv6 endpoint gives more than two
                     // parts and skips the port check.
-                    string[] ips = string.Format("{0}", p.Client.ClientData.Socket.LocalEndPoint).Split(':');
-                    if (ips.Length == 2)
+                    string[] endPointParts = string.Format("{0}", p.Client.ClientData.Socket.LocalEndPoint).Split(':');
+                    if (endPointParts.Length == 2)
                     {
-                        if (ips[1] != host.Port.ToString())
+                        if (endPointParts[1] != host.Port.ToString())
                         {
-                            Console.WriteLine("Not service by this service ( {0}, {1})  ", host.Port, ips[1]);
+                            Console.WriteLine("Not service by this service ( {0}, {1})  ", host.Port, endPointParts[1]);
                             return;
                         }
                     }
@@ -378,8 +378,8 @@ namespace BrabeNexInterLink
                             string xmlData = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +  ABCpDataTool.HL7Converte(xml, ref graphs);
                             Console.WriteLine("SEND from {0}, : {1}", GetType(), xmlData);
 
-                            byte[] testHL7 = System.Text.UTF8Encoding.UTF8.GetBytes(xmlData);
-                            TreadDataFromEq(testHL7);
+                            byte[] xmlBytes = System.Text.UTF8Encoding.UTF8.GetBytes(xmlData);
+                            TreadDataFromEq(xmlBytes);
                         }
 
                         // Empty messages are not logged; a write failure is only reported on the
@@ -564,7 +564,7 @@ namespace BrabeNexInterLink
             List<string> splitXml = new List<string>();
             List<string> splitPart = new List<string>();
 
-            List<TextMark> flages = new List<TextMark>();
+            List<TextMark> marks = new List<TextMark>();
             int offset = 0;
             TextMark trk = new TextMark();
             trk.start = offset;
@@ -574,16 +574,16 @@ namespace BrabeNexInterLink
             while ( (offset = xml.IndexOf(recordStart, offset)) > 0 )
             {
                 trk.end = offset;
-                flages.Add(trk);
+                marks.Add(trk);
                 trk = new TextMark();
                 trk.start = offset;
                 offset++;
 
             }
             trk.end = xml.Length;
-            flages.Add(trk);
+            marks.Add(trk);
 
-            foreach (TextMark fl in flages)
+            foreach (TextMark fl in marks)
             {
                 string v = xml.Substring(fl.start, fl.end - fl.start);
                 splitPart.Add(v);
