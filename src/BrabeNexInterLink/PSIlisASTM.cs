@@ -157,8 +157,7 @@ namespace BrabeNexInterLink
             Install(asm);
 
             // Returns false whatever Install(asm) did.
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
@@ -197,8 +196,7 @@ namespace BrabeNexInterLink
         {
             this.Start();
 
-            bool result = true;
-            return result;
+            return true;
         }
 
         public event EquipmentEvent EquipmentReceive;
@@ -364,7 +362,6 @@ namespace BrabeNexInterLink
                         Console.WriteLine(string.Format("{0} Data ready from \"{1}\" -> {2}", DateTime.Now.ToLongTimeString(), notifyArgs.Client.ClientData.Socket.RemoteEndPoint, (string)notifyArgs.Additional));
                         string fileName = "log_" + Guid.NewGuid().ToString().ToUpper() + ".log";
                         string txt = string.Format("{0} Data ready from \"{1}\" bytes={2} in file={3}", DateTime.Now.ToLongTimeString(), notifyArgs.Client.ClientData.Socket.RemoteEndPoint, ((string)notifyArgs.Additional).Length, fileName);
-                        string x = (string)notifyArgs.Additional;
 
                         // Each part holds the message header plus one P| record, so one message
                         // with three patients gives three XML documents.
@@ -520,20 +517,17 @@ namespace BrabeNexInterLink
 
         public string GetAliasName()
         {
-            string result = "PSIlisASTM";
-            return result;
+            return "PSIlisASTM";
         }
 
         public string GetPluginName()
         {
-            string result = "PSIlisASTM";
-            return result;
+            return "PSIlisASTM";
         }
 
         public string GetPluginDescription()
         {
-            string result = "SOLRENEX LIS ASTM IP";
-            return result;
+            return "SOLRENEX LIS ASTM IP";
         }
 
         #endregion
@@ -543,8 +537,7 @@ namespace BrabeNexInterLink
         {
             get
             {
-                int result = 1; //1 = Active, 0 = Deactive
-                return result;
+                return 1; //1 = Active, 0 = Deactive
             }
         }
 
@@ -585,16 +578,13 @@ namespace BrabeNexInterLink
 
             foreach (TextMark fl in marks)
             {
-                string v = xml.Substring(fl.start, fl.end - fl.start);
-                splitPart.Add(v);
+                splitPart.Add(xml.Substring(fl.start, fl.end - fl.start));
             }
             for (int i = 1; i < splitPart.Count; i++)
             {
                 splitXml.Add(splitPart[0] + splitPart[i]);
             }
-            string[] result = splitXml.ToArray();
-
-            return result;
+            return splitXml.ToArray();
         }
 
 
