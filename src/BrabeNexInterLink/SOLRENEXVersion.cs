@@ -139,9 +139,7 @@ namespace BrabeNexInterLink
         {
             Assembly asm = Assembly.GetExecutingAssembly();
 
-            bool result = Install(asm);
-
-            return result;
+            return Install(asm);
         }
 
         /// <summary>
@@ -188,8 +186,7 @@ namespace BrabeNexInterLink
         {
             this.Start();
 
-            bool result = true;
-            return result;
+            return true;
         }
 
         public event EquipmentEvent EquipmentReceive;
@@ -273,28 +270,23 @@ namespace BrabeNexInterLink
             get
             {
 
-                List<OnDoTranslate> trans = new List<OnDoTranslate>();
-
-                return trans;
+                return new List<OnDoTranslate>();
             }
         }
 
         public string GetAliasName()
         {
-            string result = "SOLRENEXVersion";
-            return result;
+            return "SOLRENEXVersion";
         }
 
         public string GetPluginName()
         {
-            string result = "SOLRENEXVersion";
-            return result;
+            return "SOLRENEXVersion";
         }
 
         public string GetPluginDescription()
         {
-            string result = "SOLRENEX Version manager";
-            return result;
+            return "SOLRENEX Version manager";
         }
 
         #endregion
@@ -304,8 +296,7 @@ namespace BrabeNexInterLink
         {
             get
             {
-                int result = 1; //1 = Active, 0 = Deactive
-                return result;
+                return 1; //1 = Active, 0 = Deactive
             }
         }
 
