@@ -195,7 +195,7 @@ namespace BrabeNexInterLink
             try
             {
 
-                if (!isIdexxPressent())
+                if (!isIdexxPresent())
                 {
                     Logger.Default.Information("[NSIdexx.StartExe] - Idexx not present");
                     return false;
@@ -379,13 +379,13 @@ namespace BrabeNexInterLink
         /// Checks only that the COM ProgID is registered. With throwOnError set, a missing
         /// registration throws and this returns false. The client is not started here.
         /// </summary>
-        private bool isIdexxPressent()
+        private bool isIdexxPresent()
         {
-            bool b = false;
+            bool present = false;
             try
             {
                 Type dcomType = Type.GetTypeFromProgID("IDEXXClient.Application", true);
-                b = true;
+                present = true;
             }
             catch (Exception ex)
             {
@@ -393,7 +393,7 @@ namespace BrabeNexInterLink
                 TracerExtensions.Error(Logger.Default, ex);
                 Console.WriteLine("Idexx.Error: {0}, {1}", GetType(), ex.Message);
             }
-            return b;
+            return present;
         }
         
         /// <summary>
@@ -404,7 +404,7 @@ namespace BrabeNexInterLink
         {
             runIsNeverCalled = false;
             Logger.Default.Information("[NSIdexx.Start]");
-            if (!isIdexxPressent())
+            if (!isIdexxPresent())
             {
                 Logger.Default.Information("[NSIdexx.Start] -- Idexx not present");
                 return false;
