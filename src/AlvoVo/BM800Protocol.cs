@@ -40,17 +40,17 @@ namespace AlvoVo {
             
             string rec = record.Substring(start, last - start + 1);
             string test = new string((rec.Where(t => !Char.IsDigit(t)).ToArray())).Replace("\r\n","").Replace("\n","").Replace("\r","");
-            List<int> reslut = new List<int>();
+            List<int> result = new List<int>();
             if (test == tag.Replace("?", "")) {
                 string[] array = Regex.Split(rec, @"\D+");
                 foreach (String str in array) {
                     if (!String.IsNullOrEmpty(str)) {
-                        reslut.Add(int.Parse(str));
+                        result.Add(int.Parse(str));
                     }
                 }
             }
 
-            return reslut;
+            return result;
         }
 
         /// <summary>
@@ -285,23 +285,23 @@ namespace AlvoVo {
         /// </summary>
         public static int getMsgId(string record) {
             int last;
-            int reslut = -1;
-            for (last = record.Length - 1; last > 0 && reslut < 0; last--) {
+            int result = -1;
+            for (last = record.Length - 1; last > 0 && result < 0; last--) {
                 string test = record.Substring(last, record.Length - last);
                 if (test.IndexOf("<!--:End:Msg:") != -1) {
                     string rec = record.Substring(last, record.IndexOf("-->", last) + 3 - last);
-                    List<int> reslutList = new List<int>();
+                    List<int> numbers = new List<int>();
                     string[] array = Regex.Split(rec, @"\D+");
                     foreach (String str in array) {
                         if (!String.IsNullOrEmpty(str)) {
-                            reslutList.Add(int.Parse(str));
+                            numbers.Add(int.Parse(str));
                         }
                     }
-                    reslut = reslutList[0];
+                    result = numbers[0];
                 }
             }
 
-            return reslut;
+            return result;
         }
 
         public static Boolean checkRemove(List<byte> bytes) {
