@@ -85,7 +85,7 @@ namespace AlvoVo {
                 // The pair returned is (-(s1 + s2), s2) modulo 256. For "A\n", s1 runs 65 then 75
                 // and s2 runs 65 then 140, giving 41 and 140.
                 checksum1 = (byte)(-checkSum1 - checkSum2);
-                checksum2 = (byte)(checkSum2);
+                checksum2 = checkSum2;
             }
         }
 
@@ -206,14 +206,10 @@ namespace AlvoVo {
                                                 // they do not change cs1 or cs2.
                                                 string dataAck = String.Format("<!--:Begin:Chksum:1:-->\n<!--:Ack:Msg:{0}:{1}:-->\n<!--:End:Chksum:1:98:99:-->", checkSums[0], rcvStatus);
                                                 CalcCheckSum(dataAck, out cs1, out cs2);
-                                                string a1 = "";
-                                                string a2 = "";
                                                 byte[] ackMessage = Encoding.UTF8.GetBytes(
-                                                    a1+
                                                     "<!--:Begin:Chksum:1:-->\n" +
                                                     String.Format("<!--:Ack:Msg:{0}:{1}:-->\n", checkSums[0], rcvStatus) +
-                                                    String.Format("<!--:End:Chksum:1:{0}:{1}:-->", cs1, cs2) +
-                                                    a2
+                                                    String.Format("<!--:End:Chksum:1:{0}:{1}:-->", cs1, cs2)
                                                 );
                                                 if (LabProtocolACK_DataReceived != null) {
                                                     LabProtocolACK_DataReceived(ackMessage, new EventArgs());
