@@ -23,7 +23,7 @@ namespace AlvoVo
         /// - ukazuje, zda jde o XML nebo plain text + aj.
         /// </summary>
         public enum MessageType { unknown = 0, XML = 1, TEXT = 2, CRC = 3};
-        private byte EOF = (byte)3;
+        private byte EOF = 3;
         private string Text=string.Empty;
         /// <summary>
         /// Raw bytes gathered across reads and handed to bm800 after every read.
@@ -111,8 +111,7 @@ namespace AlvoVo
         {
             get
             {
-                byte[] buffer = ReciveBuffer.ToArray();
-                return buffer;
+                return ReciveBuffer.ToArray();
             }
         }
         /// <summary>
