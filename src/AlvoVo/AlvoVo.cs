@@ -178,7 +178,6 @@ namespace AlvoVo
         public bool Start()
         {
             this.runIsNeverCalled = false;
-            string processPath = System.Windows.Forms.Application.ExecutablePath;
             // Starts as the executable's directory. It is replaced by xp.BasePath when a provider
             // is attached.
             _folder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "");
@@ -513,7 +512,6 @@ namespace AlvoVo
             writer.Flush();
 
             XmlDocument doc = new XmlDocument();
-            int len = (int)stream.Length;
             stream.Position = 0;
             doc.Load(stream);
             return doc.GetElementsByTagName("value")[0].InnerXml; 
