@@ -228,16 +228,16 @@ namespace AlvoVo
         /// no colon, or without exactly four settings, the port keeps the SerialPort defaults. It
         /// is still opened under the part before the colon.
         /// </summary>
-        private void InitPort(string port) 
+        private void InitPort(string address) 
         {
             {
                 //"COM3:9600,n,8,1"
-                string[] orderLine = port.Split(new char[] { ':' });//-- COM3:9600,n,8,1
-                if (orderLine.Length == 2)
+                string[] addressParts = address.Split(new char[] { ':' });//-- COM3:9600,n,8,1
+                if (addressParts.Length == 2)
                 {
                     try
                     {
-                        string[] settings = orderLine[1].Split(new char[] { ',' });
+                        string[] settings = addressParts[1].Split(new char[] { ',' });
                         if (settings.Length == 4)
                         {
                             DirectLab.BaudRate = Int32.Parse(settings[0]);
@@ -289,7 +289,7 @@ namespace AlvoVo
                                     break;
                             }
                             DirectLab.StopBits = (StopBits)Enum.Parse(typeof(StopBits), _StopBits);
-                            Console.WriteLine("{0}.SerialPort('{1}', {2}, {3} , {4}, {5})", GetType(), orderLine[0], DirectLab.BaudRate, DirectLab.Parity, DirectLab.DataBits, DirectLab.StopBits);
+                            Console.WriteLine("{0}.SerialPort('{1}', {2}, {3} , {4}, {5})", GetType(), addressParts[0], DirectLab.BaudRate, DirectLab.Parity, DirectLab.DataBits, DirectLab.StopBits);
                         }
                     }
                     catch (Exception ec)
@@ -298,7 +298,7 @@ namespace AlvoVo
                         TracerExtensions.Error(ObbeTia.Logger.Default, ec);
                     }
                 }
-                DirectLab.open(orderLine[0]);
+                DirectLab.open(addressParts[0]);
                 DirectLab.LabPort_DataReceived += new SerialDataReceivedEventHandler(DirectLab_DataReceived);
             }
         }
@@ -452,7 +452,7 @@ namespace AlvoVo
             string[] lines = Regex.Split(Encoding.UTF8.GetString(buffer), "\r\n");
             if (lines.Length > 2)
             {
-                string[] hs = lines[0].Split(new char[] { ',' });
+                string[] headerFields = lines[0].Split(new char[] { ',' });
                 format += "<data>\r\n";
                 format += String.Format("<{0}>{1}</{0}>\r\n", "version", ver);
                 format += String.Format("<{0}>{1}</{0}>\r\n", "class", GetPluginName());
@@ -468,10 +468,10 @@ namespace AlvoVo
                 format += " <records>\r\n";
                 format += "  <result>\r\n";
                 format += "    <sampleInfo>\r\n";
-                for (int i = 0; i < hs.Length; i++)
+                for (int i = 0; i < headerFields.Length; i++)
                 {
                     String hname = i < header.Length ? header[i] : "H_" + i.ToString();                  
-                    format += String.Format("        <{0}>{1}</{0}>\r\n", hname, xmlConvert(hs[i]), hname);
+                    format += String.Format("        <{0}>{1}</{0}>\r\n", hname, xmlConvert(headerFields[i]), hname);
                 }
                 format += "    </sampleInfo>\r\n";
                 format += "    <analyteResults>\r\n";
@@ -479,12 +479,12 @@ namespace AlvoVo
                 {
                     if (lines[i].TrimStart(new char[] {} ).Trim().Length > 0)
                     {
-                        string[] ak = lines[i].Split(new char[] { ',' });
+                        string[] analyteFields = lines[i].Split(new char[] { ',' });
                         format += "        <analyte>\r\n";
-                        for (int j = 0; j < ak.Length; j++)
+                        for (int j = 0; j < analyteFields.Length; j++)
                         {
                             String aname = j < analyte.Length ? analyte[j] : "H_" + j.ToString();
-                            format += String.Format("          <{0}>{1}</{0}>\r\n", aname, xmlConvert(ak[j]), aname);
+                            format += String.Format("          <{0}>{1}</{0}>\r\n", aname, xmlConvert(analyteFields[j]), aname);
                         }
                         format += "        </analyte>\r\n";
                     }
