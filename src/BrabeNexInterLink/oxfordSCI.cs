@@ -162,12 +162,12 @@ namespace BrabeNexInterLink
 
         static int timertick=-1;
 
-        private void InitPort(string port)
+        private void InitPort(string address)
         {
             // The address has the form "PORT:baud,parity,databits,stopbits", for example
             // "COM4:9600,n,8,1". Without a colon part or without exactly four settings, only the
             // port name is used and the serial settings keep their current values.
-            string[] s_port_info = port.Split(':');
+            string[] s_port_info = address.Split(':');
 
             if (s_port_info.Length == 2)
             {
