@@ -240,7 +240,7 @@ namespace NSIdexxClass
                 }
             }
 
-            r.SendtTime = DateTime.Now;
+            r.SentTime = DateTime.Now;
 
             // Queued only after the send and the optional log, for the resend timer.
             _sendList.Add(r);

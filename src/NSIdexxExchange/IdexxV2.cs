@@ -22,7 +22,7 @@ namespace NSIdexxExchange
 
         public DeleteState Deleted = DeleteState.Active;
 
-        public DateTime SendtTime = DateTime.MinValue;
+        public DateTime SentTime = DateTime.MinValue;
 
     }
 }

@@ -10,7 +10,7 @@ namespace NSIdexxExchange
     /// </summary>
     public class IdexxV2Template
     {
-        public string TGensusNotice()
+        public string TCensusNotice()
         {
             // A missing resource gives a null stream, and the StreamReader constructor then
             // throws.

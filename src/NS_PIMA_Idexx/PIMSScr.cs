@@ -980,7 +980,7 @@ namespace NS_PIMA_Idexx
 
                 XmlDocument ja = new XmlDocument();
                 NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
-                ja.LoadXml(ije.TGensusNotice());
+                ja.LoadXml(ije.TCensusNotice());
 
                 DataSet ds = new DataSet("Idexxv2");
                 ds.ReadXml(path2);
@@ -1054,7 +1054,7 @@ namespace NS_PIMA_Idexx
      
                     axIDEXXClient1.SendData(sendIdexxV2);
 
-                    idexxV2.SendtTime = DateTime.Now;
+                    idexxV2.SentTime = DateTime.Now;
 
                     _sendList.Add(idexxV2);
                 }
@@ -1235,7 +1235,7 @@ namespace NS_PIMA_Idexx
                 Console.WriteLine($"Send error: {ex.Message}");
             }
 
-            idexxV2.SendtTime = DateTime.Now;
+            idexxV2.SentTime = DateTime.Now;
 
             _sendList.Add(idexxV2);
             if (listBox1.InvokeRequired)
@@ -1262,7 +1262,7 @@ namespace NS_PIMA_Idexx
 
             NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TGensusNotice(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(ije.TCensusNotice(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
             mapUIToClass(blMapping);
@@ -1288,7 +1288,7 @@ namespace NS_PIMA_Idexx
             XmlDocument xmldoc = null;
             NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TGensusNotice(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(ije.TCensusNotice(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
             mapUIToClass(blMapping);
