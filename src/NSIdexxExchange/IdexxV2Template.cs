@@ -14,28 +14,25 @@ namespace NSIdexxExchange
         {
             // A missing resource gives a null stream, and the StreamReader constructor then
             // throws.
-            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.census_notice.xml")))
+            using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.census_notice.xml")))
             {
-                string x = tmp.ReadToEnd();
-                return x;
+                return reader.ReadToEnd();
             }
         }
 
         public string TCreateWorkRequest()
         {
-            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.create_work_request.xml")))
+            using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.create_work_request.xml")))
             {
-                string x = tmp.ReadToEnd();
-                return x;
+                return reader.ReadToEnd();
             }
         }
 
         public string TDeleteWorkRequest()
         {
-            using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.delete_work_request.xml")))
+            using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("NSIdexxExchange.delete_work_request.xml")))
             {
-                string x = tmp.ReadToEnd();
-                return x;
+                return reader.ReadToEnd();
             }
         }
 
@@ -50,11 +47,10 @@ namespace NSIdexxExchange
             {
                 if (!File.Exists(path + "\\" + s))
                 {
-                    using (StreamReader tmp = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(String.Format("NSIdexxExchange.{0}", s))))
+                    using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(String.Format("NSIdexxExchange.{0}", s))))
                     using (StreamWriter sw = new StreamWriter(path + "\\" + s))
                     {
-                        string x = tmp.ReadToEnd();
-                        sw.Write(x);
+                        sw.Write(reader.ReadToEnd());
                     }
                 }
             }
