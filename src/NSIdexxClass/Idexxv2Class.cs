@@ -27,7 +27,7 @@ namespace NSIdexxClass
 
         private static Idexxv2Class instance = null;
 
-        private System.Timers.Timer resentTimer;
+        private System.Timers.Timer resendTimer;
 
         private System.Timers.Timer connectTimer;
 
@@ -71,7 +71,7 @@ namespace NSIdexxClass
             IVLSID = Guid.Empty.ToString();
             Name = "NS PIMS";
 
-            resentTimer = new System.Timers.Timer();
+            resendTimer = new System.Timers.Timer();
             connectTimer = new System.Timers.Timer();
 
             _sendList = new List< NSIdexxExchange.IdexxV2>();
@@ -108,13 +108,13 @@ namespace NSIdexxClass
             connectTimer.Start();
 
             // Sets resend handling at 3 s intervals; nothing here starts this timer.
-            resentTimer.Interval = 3000;
-            resentTimer.Elapsed += new ElapsedEventHandler(resentTimer_Elapsed);
+            resendTimer.Interval = 3000;
+            resendTimer.Elapsed += new ElapsedEventHandler(resendTimer_Elapsed);
         }
 
         public void Stop()
         {
-            resentTimer.Stop();
+            resendTimer.Stop();
             connectTimer.Stop();
             mf.axIDEXXClient1.Unregister(ID);
         }
@@ -161,7 +161,7 @@ namespace NSIdexxClass
 
         }
 
-        void resentTimer_Elapsed(object sender, ElapsedEventArgs e)
+        void resendTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             /* special case: only one at a time */
             bool found = false;

@@ -30,7 +30,7 @@ namespace NS_PIMA_Idexx
         bool isOnLoad = false;
         string path = string.Empty;
         private List<NSIdexxExchange.IdexxV2> _sendList = new List<NSIdexxExchange.IdexxV2>();
-        System.Timers.Timer resentTimer = new System.Timers.Timer();
+        System.Timers.Timer resendTimer = new System.Timers.Timer();
         System.Timers.Timer connectTimer = new System.Timers.Timer();
         System.Timers.Timer lightTimer = new System.Timers.Timer();
         string IVLSID = string.Empty;
@@ -206,9 +206,9 @@ namespace NS_PIMA_Idexx
             connectTimer.Elapsed += this.connectTimer_Elapsed;
             connectTimer.Start();
 
-            resentTimer.Interval = 3000; // ms
-            resentTimer.Elapsed += this.resentTimer_Elapsed;
-            resentTimer.Start();
+            resendTimer.Interval = 3000; // ms
+            resendTimer.Elapsed += this.resendTimer_Elapsed;
+            resendTimer.Start();
 
             lightTimer.Interval = connectTimer.Interval / 5;
             lightTimer.Elapsed += this.lightTimer_Elapsed;
@@ -337,7 +337,7 @@ namespace NS_PIMA_Idexx
         }
 #endregion 
 
-        private void resentTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void resendTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (writeToConsole > 10)
             {
@@ -441,7 +441,7 @@ namespace NS_PIMA_Idexx
         {
             base.OnClosed(e);
 
-            resentTimer.Stop();
+            resendTimer.Stop();
             connectTimer.Stop();
             try
             {
