@@ -245,7 +245,7 @@ namespace NS_PIMA_Idexx
         }
         private void connectTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            bool b = false;
+            bool connected = false;
             AppStatus = 1;
             lightTimer.Enabled = true;
             if (this.InvokeRequired)
@@ -260,12 +260,12 @@ namespace NS_PIMA_Idexx
             {
                 pbStatus.Image = AppImage[1];
             }
-            string _x = "N/A";
+            string lastError = "N/A";
             string upMsg = "Not found";
             try
             {
                 Array array = (Array)axIDEXXClient1.GetApplications();
-                _x = axIDEXXClient1.GetLastErrorMessage();
+                lastError = axIDEXXClient1.GetLastErrorMessage();
                 if (array.Length > 0)
                 {
                     object obj = array.GetValue(1);
@@ -289,9 +289,7 @@ namespace NS_PIMA_Idexx
                             label4.Text = IVLSID;
                         }
 
-                        System.Timers.Timer t = (System.Timers.Timer)sender;
-                        
-                        b = true;
+                        connected = true;
                     }
                     upMsg = String.Format("ID:{0}, Name:{1}, Address:{2}, Version:{3}", id, name, address, version);
                 }
@@ -303,9 +301,9 @@ namespace NS_PIMA_Idexx
                 Console.WriteLine($"ja.Error: {ex.Message}");
             }
             
-            Console.WriteLine($"{this.GetType()} Try get GetApplications ID={upMsg}, [err:{_x}]");
+            Console.WriteLine($"{this.GetType()} Try get GetApplications ID={upMsg}, [err:{lastError}]");
 
-            if (b)
+            if (connected)
             {
                 AppStatus = 3; // on connected
             }
@@ -314,19 +312,19 @@ namespace NS_PIMA_Idexx
                 AppStatus = 2; // on
             }
 
-            if (b && !_connectStatus)
+            if (connected && !_connectStatus)
             {
                 // connect
-                _connectStatus = b;
+                _connectStatus = connected;
                 if (OnConnect != null)
                 {
                     OnConnect(this, e);
                     Console.WriteLine($"{this.GetType()}, OnConnect");
                 }
             }
-            else if (!b && _connectStatus)
+            else if (!connected && _connectStatus)
             {
-                _connectStatus = b;
+                _connectStatus = connected;
                 if (OnDisconnect != null)
                 {
                     OnDisconnect(this, e);
