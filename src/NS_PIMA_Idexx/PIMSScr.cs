@@ -345,17 +345,17 @@ namespace NS_PIMA_Idexx
             writeToConsole++;
             try { 
                 bool resend = false;
-                foreach ( NSIdexxExchange.IdexxV2 ja in _sendList.ToArray())
+                foreach ( NSIdexxExchange.IdexxV2 request in _sendList.ToArray())
                 {
-                    if (ja.CurrentResend < ja.MaxResend && !ja.Success
-                        && ja.ErrorId == 0 && ja.Deleted==NSIdexxExchange.DeleteState.Active && !resend)
+                    if (request.CurrentResend < request.MaxResend && !request.Success
+                        && request.ErrorId == 0 && request.Deleted==NSIdexxExchange.DeleteState.Active && !resend)
                     {
                         resend = true;
-                        Console.WriteLine($"resend: {DateTime.Now.ToLongTimeString()}, {ja.MessageId}, {ja.CurrentResend++}");
-                        axIDEXXClient1.SendData(ja.XML);
-                        if (ja.CurrentResend == ja.MaxResend)
+                        Console.WriteLine($"resend: {DateTime.Now.ToLongTimeString()}, {request.MessageId}, {request.CurrentResend++}");
+                        axIDEXXClient1.SendData(request.XML);
+                        if (request.CurrentResend == request.MaxResend)
                         {
-                            Log($"Give up on {ja.MessageId}, {ja.RequisitionNumber}, ACK not Received");
+                            Log($"Give up on {request.MessageId}, {request.RequisitionNumber}, ACK not Received");
                         }
                     }
                 }
@@ -838,9 +838,9 @@ namespace NS_PIMA_Idexx
                    v2 => v2.MessageId == int.Parse(id));
             if (rows2!=null)
             {
-                foreach (NSIdexxExchange.IdexxV2 ja in rows2.ToArray())
+                foreach (NSIdexxExchange.IdexxV2 request in rows2.ToArray())
                 {
-                    ja.Success = true;
+                    request.Success = true;
                 }
             }
 
@@ -976,9 +976,9 @@ namespace NS_PIMA_Idexx
                 string path2 = @"E:\temp\TestHarness\Documentation\Samples\301_PIMS_Sends_Census_Notice\census_notice.xml";
                 path2 = @"\\172.17.2.21\public\Exchange\Idexxv2\V02\Samples\302_PIMS_Creates_New_Request\work_request.xml";
 
-                XmlDocument ja = new XmlDocument();
-                NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
-                ja.LoadXml(ije.TCensusNotice());
+                XmlDocument doc = new XmlDocument();
+                NSIdexxExchange.IdexxV2Template templates = new NSIdexxExchange.IdexxV2Template();
+                doc.LoadXml(templates.TCensusNotice());
 
                 DataSet ds = new DataSet("Idexxv2");
                 ds.ReadXml(path2);
@@ -1015,13 +1015,13 @@ namespace NS_PIMA_Idexx
                 //Create document header (sequence)
                 string selector = @"message/header/from_application_id";
                 selector = @"message";
-                XmlNode node = ja.SelectSingleNode(selector);
+                XmlNode node = doc.SelectSingleNode(selector);
                 if (node != null)
                 {
                     node.Attributes["message_id"].Value = "1234";
                 }
                 
-                XmlTextReader rowXmlReader = new System.Xml.XmlTextReader(new System.IO.StringReader(ja.OuterXml));
+                XmlTextReader rowXmlReader = new System.Xml.XmlTextReader(new System.IO.StringReader(doc.OuterXml));
                 DataSet ret = new DataSet("idexx");
                 ret.ReadXml(rowXmlReader);
 
@@ -1030,7 +1030,7 @@ namespace NS_PIMA_Idexx
                 using (StreamWriter errorsw = new StreamWriter(path2 + ".txt"))
                 {
                     errorsw.WriteLine(@"<?xml version='1.0' encoding='UTF-8'?>".Replace("'", "\""));
-                    errorsw.WriteLine(ja.DocumentType.OuterXml);
+                    errorsw.WriteLine(doc.DocumentType.OuterXml);
                     errorsw.WriteLine("DS");
                     errorsw.Write(ds.GetXml());
                 }
@@ -1071,10 +1071,10 @@ namespace NS_PIMA_Idexx
         {
             IdexxXML _idexx = new IdexxXML();
             string head = _idexx.Header();
-            string ja = _idexx.Ack(ThisID, IVLSID,"99");
-            axIDEXXClient1.SendData(head + ja);
+            string ack = _idexx.Ack(ThisID, IVLSID,"99");
+            axIDEXXClient1.SendData(head + ack);
 
-            XmlTextReader newreader = new XmlTextReader(new System.IO.StringReader(head + ja));
+            XmlTextReader newreader = new XmlTextReader(new System.IO.StringReader(head + ack));
             newreader.ReadToFollowing("header");
             newreader.MoveToFirstAttribute();
         }
@@ -1258,9 +1258,9 @@ namespace NS_PIMA_Idexx
 
             XmlDocument xmldoc = null;
 
-            NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
+            NSIdexxExchange.IdexxV2Template templates = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TCensusNotice(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(templates.TCensusNotice(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
             mapUIToClass(blMapping);
@@ -1284,9 +1284,9 @@ namespace NS_PIMA_Idexx
             Dictionary<string, DataTable> check = new Dictionary<string, DataTable>();
 
             XmlDocument xmldoc = null;
-            NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
+            NSIdexxExchange.IdexxV2Template templates = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TCensusNotice(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(templates.TCensusNotice(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
             mapUIToClass(blMapping);
@@ -1421,9 +1421,9 @@ namespace NS_PIMA_Idexx
             Dictionary<string, DataTable> check = new Dictionary<string, DataTable>();
 
             XmlDocument xmldoc = null;
-            NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
+            NSIdexxExchange.IdexxV2Template templates = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TCreateWorkRequest(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(templates.TCreateWorkRequest(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
             string message_type = mapData(dsIdexx, check, str_messageId);
@@ -1471,9 +1471,9 @@ namespace NS_PIMA_Idexx
 
             XmlDocument xmldoc = null;
 
-            NSIdexxExchange.IdexxV2Template ije = new NSIdexxExchange.IdexxV2Template();
+            NSIdexxExchange.IdexxV2Template templates = new NSIdexxExchange.IdexxV2Template();
 
-            DataSet dsIdexx = getData(ije.TDeleteWorkRequest(), ref check, ref xmldoc);
+            DataSet dsIdexx = getData(templates.TDeleteWorkRequest(), ref check, ref xmldoc);
             Int64 messageId = IdexxXML.getMessageId();
             string str_messageId = messageId.ToString();
 
@@ -1528,17 +1528,17 @@ namespace NS_PIMA_Idexx
             // So below code is a little enfficient (speed).
             using (StreamWriter errorsw = new StreamWriter(folder + "data.txt"))
             {
-                foreach (NSIdexxExchange.IdexxV2 ja in _sendList)
+                foreach (NSIdexxExchange.IdexxV2 request in _sendList)
                 {
                     errorsw.WriteLine("<validate messageId={0} reqNo={1} success={2} ></validate>"
-                        , ja.MessageId, ja.RequisitionNumber, ja.Success);
+                        , request.MessageId, request.RequisitionNumber, request.Success);
 
-                    XmlDocument x = new XmlDocument();
-                    x.LoadXml(ja.XML);
-                    XmlTextReader y = new XmlTextReader(new StringReader(x.InnerXml));
-                    DataSet z = new DataSet("idexx");
-                    z.ReadXml(y);
-                    errorsw.WriteLine(z.GetXml());
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(request.XML);
+                    XmlTextReader reader = new XmlTextReader(new StringReader(doc.InnerXml));
+                    DataSet ds = new DataSet("idexx");
+                    ds.ReadXml(reader);
+                    errorsw.WriteLine(ds.GetXml());
                 }
             }
         }
