@@ -594,9 +594,9 @@ namespace NS_PIMA_Idexx
                     {
                         if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
                         string sFile = $"{{0}}Ack_FromIVLS_{{1:0000}}.xml";
-                        using (StreamWriter errorsw = new StreamWriter(string.Format(sFile, folder, tempFileId++)))
+                        using (StreamWriter writer = new StreamWriter(string.Format(sFile, folder, tempFileId++)))
                         {
-                            errorsw.Write(data);
+                            writer.Write(data);
                         }
                     }
                     catch (Exception ex)
@@ -629,9 +629,9 @@ namespace NS_PIMA_Idexx
                     {
                         string dataFolder = (path + @"Data\");
                         if (!System.IO.Directory.Exists(dataFolder)) System.IO.Directory.CreateDirectory(dataFolder);
-                        using (StreamWriter errorsw = new StreamWriter(dataFolder + "res_" + fileMessageId + "_" + anyFile.ToString() + ".xml"))
+                        using (StreamWriter writer = new StreamWriter(dataFolder + "res_" + fileMessageId + "_" + anyFile.ToString() + ".xml"))
                         {
-                            errorsw.Write(data);
+                            writer.Write(data);
                         }
                     }
                     catch (Exception ex)
@@ -644,9 +644,9 @@ namespace NS_PIMA_Idexx
 
                     string folder = (path + @"Temp\");
                     if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
-                    using (StreamWriter errorsw = new StreamWriter(folder + "ack_" + fileMessageId + "_" + anyFile.ToString() + ".xml"))
+                    using (StreamWriter writer = new StreamWriter(folder + "ack_" + fileMessageId + "_" + anyFile.ToString() + ".xml"))
                     {
-                        errorsw.Write(sendAck);
+                        writer.Write(sendAck);
                     }
 
                     axIDEXXClient1.SendData(sendAck);
@@ -679,9 +679,9 @@ namespace NS_PIMA_Idexx
 
             XmlTextReader reader = new XmlTextReader(new System.IO.StringReader(data));
             Directory.SetCurrentDirectory(Application.StartupPath);
-            using (StreamWriter errorsw = new StreamWriter(path + "rec_" + Guid.NewGuid().ToString() + ".xml"))
+            using (StreamWriter writer = new StreamWriter(path + "rec_" + Guid.NewGuid().ToString() + ".xml"))
             {
-                errorsw.Write(data);
+                writer.Write(data);
             }
             
             Console.WriteLine("tag.found:{0}", reader.Value);
@@ -846,9 +846,9 @@ namespace NS_PIMA_Idexx
 
             IdexxXML idexxXML = new IdexxXML();
             string s = idexxXML.Headerv2() + idexxXML.Ack(ThisID, IVLSID, id);
-            using (StreamWriter errorsw = new StreamWriter(this.path + $"ack_{Guid.NewGuid().ToString()}.xml"))
+            using (StreamWriter writer = new StreamWriter(this.path + $"ack_{Guid.NewGuid().ToString()}.xml"))
             {
-                errorsw.Write(s);
+                writer.Write(s);
             }
             axIDEXXClient1.SendData(s);
 
@@ -864,9 +864,9 @@ namespace NS_PIMA_Idexx
                     data = data.Replace(content2, this.IVLSID);
                     data = data.Replace(@"""1""", @"""" + id + @"""");
                     data = data.Replace(@"""1005""", @"""" + IdexxXML.GetAckMessageId().ToString() + @"""");
-                using (StreamWriter errorosw = new StreamWriter(content3 + ".txt"))
+                using (StreamWriter writer = new StreamWriter(content3 + ".txt"))
                 {
-                    errorosw.Write(data);
+                    writer.Write(data);
                 }
                 }
             Directory.SetCurrentDirectory(curDir);
@@ -1027,21 +1027,21 @@ namespace NS_PIMA_Idexx
 
                 
 
-                using (StreamWriter errorsw = new StreamWriter(path2 + ".txt"))
+                using (StreamWriter writer = new StreamWriter(path2 + ".txt"))
                 {
-                    errorsw.WriteLine(@"<?xml version='1.0' encoding='UTF-8'?>".Replace("'", "\""));
-                    errorsw.WriteLine(doc.DocumentType.OuterXml);
-                    errorsw.WriteLine("DS");
-                    errorsw.Write(ds.GetXml());
+                    writer.WriteLine(@"<?xml version='1.0' encoding='UTF-8'?>".Replace("'", "\""));
+                    writer.WriteLine(doc.DocumentType.OuterXml);
+                    writer.WriteLine("DS");
+                    writer.Write(ds.GetXml());
                 }
 #endregion 
 
                 string path = objFileDialog.FileName;
                 System.IO.FileInfo fi = new System.IO.FileInfo(path);
                 listBox1.Items.Add("File:" + fi.Name);
-                using (StreamReader errorsw = new StreamReader(path))
+                using (StreamReader reader = new StreamReader(path))
                 {
-                    string sendIdexxV2 = errorsw.ReadToEnd();
+                    string sendIdexxV2 = reader.ReadToEnd();
 
                     NSIdexxExchange.IdexxV2 idexxV2 = new NSIdexxExchange.IdexxV2();
                     idexxV2.CurrentResend = 1;
@@ -1324,18 +1324,18 @@ namespace NS_PIMA_Idexx
                 string folder = (path + @"Temp\");
                 if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
 
-                using (StreamWriter errorsw = new StreamWriter($"{folder}SendMessageToEQ{Guid.NewGuid()}.log"))
+                using (StreamWriter writer = new StreamWriter($"{folder}SendMessageToEQ{Guid.NewGuid()}.log"))
                 {
                     foreach (DataTable dt in data.Tables)
                     {
-                        errorsw.WriteLine("tbl={0}", dt.TableName);
+                        writer.WriteLine("tbl={0}", dt.TableName);
                         foreach (DataRow rd in dt.Rows)
                         {
                             foreach (DataColumn col in dt.Columns)
                             {
-                                errorsw.Write("{0}={1};", col.ColumnName, rd[col.ColumnName]);
+                                writer.Write("{0}={1};", col.ColumnName, rd[col.ColumnName]);
                             }
-                            errorsw.WriteLine("");
+                            writer.WriteLine("");
                         }
                         switch (dt.TableName.ToLower())
                         {
@@ -1454,9 +1454,9 @@ namespace NS_PIMA_Idexx
             {
                 string folder = (path + @"Temp\");
                 if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
-                using (StreamWriter errorsw = new StreamWriter($"{folder}req_{str_messageId}_{Guid.NewGuid().ToString()}.xml"))
+                using (StreamWriter writer = new StreamWriter($"{folder}req_{str_messageId}_{Guid.NewGuid().ToString()}.xml"))
                 {
-                    errorsw.Write(result);
+                    writer.Write(result);
                 }
             }
             catch (Exception ex)
@@ -1526,11 +1526,11 @@ namespace NS_PIMA_Idexx
             if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
             // Format data using DataSet for readability. The format should match original, Xml.
             // So below code is a little enfficient (speed).
-            using (StreamWriter errorsw = new StreamWriter(folder + "data.txt"))
+            using (StreamWriter writer = new StreamWriter(folder + "data.txt"))
             {
                 foreach (NSIdexxExchange.IdexxV2 request in _sendList)
                 {
-                    errorsw.WriteLine("<validate messageId={0} reqNo={1} success={2} ></validate>"
+                    writer.WriteLine("<validate messageId={0} reqNo={1} success={2} ></validate>"
                         , request.MessageId, request.RequisitionNumber, request.Success);
 
                     XmlDocument doc = new XmlDocument();
@@ -1538,7 +1538,7 @@ namespace NS_PIMA_Idexx
                     XmlTextReader reader = new XmlTextReader(new StringReader(doc.InnerXml));
                     DataSet ds = new DataSet("idexx");
                     ds.ReadXml(reader);
-                    errorsw.WriteLine(ds.GetXml());
+                    writer.WriteLine(ds.GetXml());
                 }
             }
         }
