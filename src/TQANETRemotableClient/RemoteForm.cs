@@ -265,9 +265,7 @@ namespace TQANETRemotableClient
 
         private string getIPcUrl()
         {
-            string res = string.Format("tcp://{0}:{1}/{2}", this.tbIP.Text, this.IPCPort, this.IPCsoapName);
-
-            return res;
+            return string.Format("tcp://{0}:{1}/{2}", this.tbIP.Text, this.IPCPort, this.IPCsoapName);
         }
         /// <summary>
         /// OpenChannel
@@ -295,9 +293,7 @@ namespace TQANETRemotableClient
 
             // Returns true even when the proxy could not be created; callers must check
             // remoteObject instead.
-            bool res = true;
-
-            return res;
+            return true;
         }
 
         /// <summary>
@@ -438,8 +434,7 @@ namespace TQANETRemotableClient
             }
             // Message format is appId:text, e.g. a GUID followed by a colon and the content of the
             // upper text box.
-            string text = string.Format("{0}:{1}", appId, this.textBox1.Text);
-            return text;
+            return string.Format("{0}:{1}", appId, this.textBox1.Text);
         }
         private void button1_Click(object sender, EventArgs e)
         {
