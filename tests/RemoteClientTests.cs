@@ -47,7 +47,7 @@ public class RemoteClientTests
                 foreach (int port in new[] { 1, ipc })
                 {
                     typeof(RemoteForm).GetField("IPCPort", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, port);
-                    typeof(RemoteForm).GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                    typeof(RemoteForm).GetMethod("btnOpenClose_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
                 }
                 answer.Stop();
                 Assert.Equal(new[] { "Connection refused" }, said);

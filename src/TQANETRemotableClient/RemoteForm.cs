@@ -150,7 +150,7 @@ namespace TQANETRemotableClient
             this.btnOpenClose.TabIndex = 4;
             this.btnOpenClose.Text = "Open/Send/Close";
             this.btnOpenClose.UseVisualStyleBackColor = true;
-            this.btnOpenClose.Click += new System.EventHandler(this.button1_Click);
+            this.btnOpenClose.Click += new System.EventHandler(this.btnOpenClose_Click);
             // 
             // textBox2
             // 
@@ -169,7 +169,7 @@ namespace TQANETRemotableClient
             this.btnSendLoop.TabIndex = 6;
             this.btnSendLoop.Text = "Send loop";
             this.btnSendLoop.UseVisualStyleBackColor = true;
-            this.btnSendLoop.Click += new System.EventHandler(this.button1_Click_1);
+            this.btnSendLoop.Click += new System.EventHandler(this.btnSendLoop_Click);
             // 
             // RemoteForm
             // 
@@ -226,7 +226,7 @@ namespace TQANETRemotableClient
                 }
                 // Delay between calls of 500 to 1899 ms, giving the server time to process each
                 // step.
-                int msCek = rand.Next(500, 1900);
+                int delay = rand.Next(500, 1900);
                 ResponseObject response = new ResponseObject();
                 response.ID = appId.ToString();
                 response.protocolName = "e-vet-plus";
@@ -237,28 +237,28 @@ namespace TQANETRemotableClient
                 for (int i = 0; i < 3; i++)
                 {
                     remoteObject.SetMessage(getText(response) + " X " + i.ToString());
-                    Thread.Sleep(msCek);
+                    Thread.Sleep(delay);
                 }
                 Console.WriteLine("GET");
                 Console.WriteLine(remoteObject.GetMessage("key", TQARemotableObject.EntryType.Data));
-                byte[] bibos = remoteObject.GetMessageBytes(response, "key.RPCExchange", TQARemotableObject.EntryType.Data);
+                byte[] bytes = remoteObject.GetMessageBytes(response, "key.RPCExchange", TQARemotableObject.EntryType.Data);
                 // ExecuteQuery opens a result set keyed by the response ID; EOL and GetMessage
                 // below read that same set, so they must pass the same response object.
-                bool relo = remoteObject.ExecuteQuery(response, "select * from keys", TQARemotableObject.EntryType.Data);
-                Thread.Sleep(msCek);
+                bool hasRows = remoteObject.ExecuteQuery(response, "select * from keys", TQARemotableObject.EntryType.Data);
+                Thread.Sleep(delay);
                 // Loops until the server reports end of list; each pass also sleeps, so a long
                 // result set blocks the UI thread for rows times the delay.
                 while (!remoteObject.EOL(response))
                 {
-                    string BOGO = remoteObject.GetMessage(response, "id", TQARemotableObject.EntryType.Data);
-                    this.textBox2.AppendText(BOGO + Environment.NewLine);
-                    Console.WriteLine("res: {0}, {1}, {2}", BOGO, bibos.Length, relo);
-                    Thread.Sleep(msCek);
+                    string id = remoteObject.GetMessage(response, "id", TQARemotableObject.EntryType.Data);
+                    this.textBox2.AppendText(id + Environment.NewLine);
+                    Console.WriteLine("res: {0}, {1}, {2}", id, bytes.Length, hasRows);
+                    Thread.Sleep(delay);
                 }
             }
-            catch (Exception queenMother)
+            catch (Exception ex)
             {
-                MessageBox.Show(queenMother.Message, "Warning");
+                MessageBox.Show(ex.Message, "Warning");
             }
         }
         #endregion
@@ -337,7 +337,7 @@ namespace TQANETRemotableClient
         /// <returns></returns>
         public byte[] SendToChannelAndDo(string ID, string msg)
         {
-            byte[] bokBytes = null;
+            byte[] bytes = null;
             ResponseObject obj = null;
             try
             {
@@ -348,7 +348,7 @@ namespace TQANETRemotableClient
                 obj.protocolName = ID;
                 if (this.remoteObject != null)
                 {
-                    bokBytes = this.remoteObject.GetMessageBytes(obj, msg, TQARemotableObject.EntryType.Data);
+                    bytes = this.remoteObject.GetMessageBytes(obj, msg, TQARemotableObject.EntryType.Data);
                 }
                 else
                 {
@@ -361,7 +361,7 @@ namespace TQANETRemotableClient
             }
 
             // Null when not connected or when the call failed; callers must handle both.
-            return bokBytes;
+            return bytes;
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace TQANETRemotableClient
             // upper text box.
             return string.Format("{0}:{1}", appId, this.textBox1.Text);
         }
-        private void button1_Click(object sender, EventArgs e)
+        private void btnOpenClose_Click(object sender, EventArgs e)
         {
             // Uses its own local channel, independent of _chan, and unregisters it before
             // returning, also when a call fails.
@@ -508,7 +508,7 @@ namespace TQANETRemotableClient
             }
         }
 
-        private void button1_Click_1(object sender, EventArgs e)
+        private void btnSendLoop_Click(object sender, EventArgs e)
         {
             try
             {
