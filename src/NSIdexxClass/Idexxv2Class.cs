@@ -54,9 +54,7 @@ namespace NSIdexxClass
         public string ID {
             get
             {
-                string tmp = _id.ToString();
-
-                return tmp;
+                return _id.ToString();
             }
             // Throws for any value that is not a GUID string.
             set { _id = new System.Guid(value); }
@@ -226,9 +224,8 @@ namespace NSIdexxClass
                     Console.Write(sb.ToString());
                     // LogPath is joined directly with the file name, so it needs a trailing
                     // separator.
-                    string Path = LogPath;
-                    if (!Directory.Exists(Path)) Directory.CreateDirectory(Path);
-                    using (StreamWriter sw = new StreamWriter(Path + "dump_" + Guid.NewGuid().ToString() + ".txt"))
+                    if (!Directory.Exists(LogPath)) Directory.CreateDirectory(LogPath);
+                    using (StreamWriter sw = new StreamWriter(LogPath + "dump_" + Guid.NewGuid().ToString() + ".txt"))
                     {
                         sw.Write(sb.ToString());
                         sw.Close();
