@@ -82,11 +82,11 @@ namespace NSIdexxClass
         {
             mf = new MainForm();
 
-            xStart(mf.axIDEXXClient1);
+            StartClient(mf.axIDEXXClient1);
             Console.WriteLine("IdexxClient");
         }
 
-        public void xStart(AxIDEXXClientLib.AxIDEXXClient axIDEXXClient1)
+        public void StartClient(AxIDEXXClientLib.AxIDEXXClient axIDEXXClient1)
         {
             
             axIDEXXClient1.MessageReceived += new AxIDEXXClientLib._DIDEXXClientEvents_MessageReceivedEventHandler(axIDEXXClient1_MessageReceived);
@@ -129,11 +129,11 @@ namespace NSIdexxClass
                  if (1 <= list.Length)
                  {
                      /* due to idexx mass up , pims is placed in idx 1 */
-                     Object x = list.GetValue(1);
-                     string ID = (string)x.GetType().InvokeMember("ID", BindingFlags.GetProperty, null, x, null);
-                     string Name = (string)x.GetType().InvokeMember("Name", BindingFlags.GetProperty, null, x, null);
-                     string Address = (string)x.GetType().InvokeMember("Address", BindingFlags.GetProperty, null, x, null);
-                     int Version = (int)x.GetType().InvokeMember("Version", BindingFlags.GetProperty, null, x, null);
+                     Object app = list.GetValue(1);
+                     string ID = (string)app.GetType().InvokeMember("ID", BindingFlags.GetProperty, null, app, null);
+                     string Name = (string)app.GetType().InvokeMember("Name", BindingFlags.GetProperty, null, app, null);
+                     string Address = (string)app.GetType().InvokeMember("Address", BindingFlags.GetProperty, null, app, null);
+                     int Version = (int)app.GetType().InvokeMember("Version", BindingFlags.GetProperty, null, app, null);
 
                      // IVLSID is replaced on every poll that reads an entry, even with an empty
                      // ID.
@@ -163,15 +163,15 @@ namespace NSIdexxClass
         {
             /* special case: only one at a time */
             bool found = false;
-            foreach(NSIdexxExchange.IdexxV2 x in _sendList.ToArray())
+            foreach(NSIdexxExchange.IdexxV2 request in _sendList.ToArray())
             {
                 // Eligible: under MaxResend, no success, no error, still active. The
                 // post-increment logs the count from before this resend.
-                if (x.CurrentResend < x.MaxResend && (x.Success == false) && (x.ErrorId == 0) && x.Deleted == DeleteState.Active && !found)
+                if (request.CurrentResend < request.MaxResend && (request.Success == false) && (request.ErrorId == 0) && request.Deleted == DeleteState.Active && !found)
                 {
                     found = true;
-                    Console.WriteLine(@"resend: {0}, {1}, {2}", DateTime.Now.ToLongTimeString(), x.MessageId, x.CurrentResend++);
-                    mf.axIDEXXClient1.SendData(x.XML);
+                    Console.WriteLine(@"resend: {0}, {1}, {2}", DateTime.Now.ToLongTimeString(), request.MessageId, request.CurrentResend++);
+                    mf.axIDEXXClient1.SendData(request.XML);
                 }
             }
 
