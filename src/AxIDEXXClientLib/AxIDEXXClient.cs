@@ -90,8 +90,8 @@ namespace AxIDEXXClientLib
 		private AxIDEXXClientEventMulticaster eventMulticaster;
 		private ConnectionPointCookie cookie;
 
-		private _DIDEXXClientEvents_ErrorOccuredEventHandler			cnerrorOccuredEventHander = null;
-		private _DIDEXXClientEvents_MessageReceivedEventHandler			cnmessageReceivedEventHander = null;
+		private _DIDEXXClientEvents_ErrorOccuredEventHandler			cnerrorOccuredEventHandler = null;
+		private _DIDEXXClientEvents_MessageReceivedEventHandler			cnmessageReceivedEventHandler = null;
 		private _DIDEXXClientEvents_FileReceivedEventHandler			cnfileReceivedEventHandler = null;
 
 		public AxIDEXXClient()
@@ -341,12 +341,12 @@ namespace AxIDEXXClientLib
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				cnerrorOccuredEventHander += value;
+				cnerrorOccuredEventHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				cnerrorOccuredEventHander -= value;
+				cnerrorOccuredEventHandler -= value;
 			}
 		}
 
@@ -355,12 +355,12 @@ namespace AxIDEXXClientLib
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				cnmessageReceivedEventHander += value;
+				cnmessageReceivedEventHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				cnmessageReceivedEventHander -= value;
+				cnmessageReceivedEventHandler -= value;
 			}
 		}
 
@@ -414,12 +414,12 @@ namespace AxIDEXXClientLib
 
         internal void RaiseOnErrorOccured(object sender, _DIDEXXClientEvents_ErrorOccuredEvent e)  
 		{
-			if (cnerrorOccuredEventHander!=null)  cnerrorOccuredEventHander(sender, e);
+			if (cnerrorOccuredEventHandler!=null)  cnerrorOccuredEventHandler(sender, e);
 		}
 
 		internal void RaiseOnMessageReceived(object sender, _DIDEXXClientEvents_MessageReceivedEvent e)  
 		{
-			if (cnmessageReceivedEventHander!=null)  cnmessageReceivedEventHander(sender, e);
+			if (cnmessageReceivedEventHandler!=null)  cnmessageReceivedEventHandler(sender, e);
 		}
 
 		internal void RaiseOnFileReceived(object sender, _DIDEXXClientEvents_FileReceivedEvent e)  
