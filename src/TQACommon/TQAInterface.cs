@@ -3,9 +3,9 @@ namespace TQACommon
     /// <summary>
     /// Internal placeholder type with no members beyond a constructor.
     /// </summary>
-    internal class TQAIntercace
+    internal class TQAInterface
     {
-        public TQAIntercace()
+        public TQAInterface()
         {
         }
     }
