@@ -110,7 +110,7 @@ namespace NS_PIMA_Idexx
 
         public void VISNU(bool show)
         {
-            Console.WriteLine($"VISNU: {"Start"}");
+            Console.WriteLine("VISNU: Start");
             try
             {
                 if (this.InvokeRequired)
@@ -130,7 +130,7 @@ namespace NS_PIMA_Idexx
             {
                 Console.WriteLine($"VISNU: {ex.ToString()}");
             }
-            Console.WriteLine($"VISNU: {"Slut"}");
+            Console.WriteLine("VISNU: Slut");
         }
 
 
@@ -139,7 +139,7 @@ namespace NS_PIMA_Idexx
             blMapping.Default();
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourceName = $"{this.GetType().Namespace}.{"onoff.jpg"}";
+            var resourceName = $"{this.GetType().Namespace}.onoff.jpg";
             var stream = assembly.GetManifestResourceStream(resourceName);
             Image oneImage = Image.FromStream(stream);
             AppImage[0] = cropImage(oneImage, new Rectangle(0,0,70,70));
@@ -593,7 +593,7 @@ namespace NS_PIMA_Idexx
                     try
                     {
                         if (!System.IO.Directory.Exists(folder)) System.IO.Directory.CreateDirectory(folder);
-                        string sFile = $"{{0}}Ack_FromIVLS_{{1:0000}}.xml";
+                        string sFile = "{0}Ack_FromIVLS_{1:0000}.xml";
                         using (StreamWriter writer = new StreamWriter(string.Format(sFile, folder, tempFileId++)))
                         {
                             writer.Write(data);
