@@ -1142,12 +1142,12 @@ namespace NS_PIMA_Idexx
                 {
                     Console.WriteLine("set clientId");
                     r["client_id"] = blMapping.cbClientId_Text;
-                    string[] valueto = blMapping.tbClientName_Text.Trim().Split(' ');
+                    string[] nameParts = blMapping.tbClientName_Text.Trim().Split(' ');
                     if (blMapping.tbClientName_Text.Trim().Length > 0)
                     {
-                        Console.WriteLine("DEBUG=[{0}], [{1}]",blMapping.tbClientName_Text, valueto[0]);
-                        r["first_name"] = valueto[0];
-                        r["last_name"] = blMapping.tbClientName_Text.Trim().Substring(valueto[0].Length).Trim();
+                        Console.WriteLine("DEBUG=[{0}], [{1}]",blMapping.tbClientName_Text, nameParts[0]);
+                        r["first_name"] = nameParts[0];
+                        r["last_name"] = blMapping.tbClientName_Text.Trim().Substring(nameParts[0].Length).Trim();
                     }
                 }
             }
