@@ -389,7 +389,7 @@ namespace BrabeNexInterLink
             }
             catch (Exception ex)
             {
-                Logger.Default.Error("[NSIdexx.isIdexxPressent] - Exception");
+                Logger.Default.Error("[NSIdexx.isIdexxPresent] - Exception");
                 TracerExtensions.Error(Logger.Default, ex);
                 Console.WriteLine("Idexx.Error: {0}, {1}", GetType(), ex.Message);
             }
